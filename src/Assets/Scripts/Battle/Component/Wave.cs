@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+namespace Pawn.Spawning
+{
+    [Serializable]
+    public struct Wave
+    {
+        [SerializeField] public WaveDictionary waveDictionary;
+        [SerializeField] public global::Pawn.Stats.ModifierDictionary modifiers;
+        [SerializeField] public WaveExtraXpDropRates dropRates;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Pawn.Effects.Senders.Users
+{
+    public enum BulletType
+    {
+        Gun,
+        Laser,
+        Photon,
+        GatlingImpact,
+        PlasmaNova
+    }
+}

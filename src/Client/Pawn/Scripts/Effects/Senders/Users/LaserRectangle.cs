@@ -1,0 +1,12 @@
+namespace Pawn.Effects.Senders.Users
+{
+    public struct LaserRectangleShapeData
+    {
+        public float duration;
+        public float range;
+        public float damage;
+        public float criticalChance;
+        public float criticalMultiplier;
+        public float areaOfEffect;
+    }
+}

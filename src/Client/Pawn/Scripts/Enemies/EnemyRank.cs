@@ -1,0 +1,7 @@
+namespace Pawn.Enemies
+{
+    public enum EnemyRank
+    {
+        Normal, Alpha, Gamma
+    }
+}

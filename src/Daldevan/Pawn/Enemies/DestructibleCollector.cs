@@ -1,0 +1,6 @@
+namespace Pawn.Enemies
+{
+    public class DestructibleCollector : Collector<Destructible>
+    {
+    }
+}

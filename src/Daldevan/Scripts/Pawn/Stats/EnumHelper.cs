@@ -1,0 +1,19 @@
+using System;
+using UnityEngine.Serialization;
+
+namespace Pawn.Stats
+{
+    public static class EnumHelper
+    {
+        public static StatName GetStatNameFromResourceName(ResourceName resourceName)
+        {
+            switch (resourceName)
+            {
+                case ResourceName.Health:
+                    return StatName.MaxHealth;
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(resourceName), resourceName, null);
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pawn.Effects.CommandPattern
+{
+    [System.Serializable]
+    public abstract class Effect
+    {
+        public abstract Effect CreateDuplicate();
+    }
+}

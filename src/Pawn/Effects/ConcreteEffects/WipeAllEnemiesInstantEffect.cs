@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Linq;
+using Pawn.Enemies;
+using UnityEngine;
+
+namespace Pawn.Effects.ConcreteEffects
+{
+    [System.Serializable]
+    public class WipeAllEnemiesInstantEffect : CommandPattern.InstantEffect
+    {
+        public override CommandPattern.Effect CreateDuplicate() => new WipeAllEnemiesInstantEffect();
+
+        public override void Execute(IEffectReceiver receiver)
+        {
+            var enemies = new List<Enemy>(Collector<Enemy>.collection.Where(x =>
+                !x.EnemyTags.ToList().Contains(1000) &&
+                !x.EnemyTags.ToList().Contains(1001)));
+            
+            VfxMessageBus.InvokeSpawnEnemyWipe(Camera.main.transform.position + Camera.main.transform.forward * 2f, 
+                Quaternion.identity);
+            
+            foreach (var enemy in enemies)
+            {
+                enemy.Wipe();
+            }
+        }
+    }
+}

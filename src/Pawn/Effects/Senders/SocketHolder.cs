@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Pawn
+{
+    public class SocketHolder : MonoBehaviour
+    {
+        public Transform hand;
+        public Transform back;
+    }
+}

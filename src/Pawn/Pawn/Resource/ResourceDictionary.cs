@@ -1,0 +1,9 @@
+using System;
+using Pawn.Stats;
+using TeppichsTools.Data;
+
+namespace Pawn
+{
+    [Serializable]
+    public class ResourceDictionary : UnitySerializedDictionary<ResourceName, Resource>{}
+}

@@ -1,0 +1,12 @@
+using System;
+using Ai;
+using Pawn.Stats;
+using TeppichsTools.Data;
+
+namespace Pawn
+{
+    [Serializable]
+    public class StatConfigDictionary : UnitySerializedDictionary<StatName, float>
+    {
+    }
+}

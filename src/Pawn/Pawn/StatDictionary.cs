@@ -1,0 +1,10 @@
+using System;
+using Ai;
+using Pawn.Stats;
+using TeppichsTools.Data;
+
+namespace Pawn
+{
+    [Serializable]
+    public class StatDictionary : UnitySerializedDictionary<StatName, CharacterStat>{}
+}

@@ -1,0 +1,4 @@
+namespace Pawn.Enemies
+{
+    public class EnemyCollector : Collector<Enemy> { }
+}

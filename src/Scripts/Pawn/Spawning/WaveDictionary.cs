@@ -1,0 +1,11 @@
+using System;
+using Pawn.Enemies;
+using TeppichsTools.Data;
+
+namespace Pawn.Spawning
+{
+	[Serializable]
+	public class WaveDictionary : UnitySerializedDictionary<Enemy, int>
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Pawn.Spawning
+{
+	public class WeaponParent : MonoBehaviour
+	{
+		public static Transform Transform;
+
+		private void Awake()
+		{
+			Transform = transform;
+		}
+	}
+}
