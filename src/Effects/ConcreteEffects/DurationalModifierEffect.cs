@@ -22,6 +22,7 @@ namespace Pawn.Effects.ConcreteEffects
                 modifier.source = sender == null ? this : sender;
                     
             this.duration = duration;
+            Sender = sender;
         }
 
         protected override void Initialize(IEffectReceiver receiver)
@@ -43,7 +44,7 @@ namespace Pawn.Effects.ConcreteEffects
 
         public override Effect CreateDuplicate()
         {
-            return new DurationalModifierEffect(statModifiers, duration);
+            return new DurationalModifierEffect(statModifiers, duration, Sender);
         }
     }
 }

@@ -109,6 +109,7 @@ namespace Pawn
         protected virtual void OnDisable()
         {
             StopAllCoroutines();
+            healthRegenerationCoroutine = null;
             knockbackStepLock.ForceUnlock();
             stunStepLock.ForceUnlock();
             if (materialSwapper != null)

@@ -373,12 +373,12 @@ namespace Pawn.Player
         /// <summary>
         /// Whether the rejuvenation effect is supposed to be active.
         /// </summary>
-        private bool UseRegenerationRejuvenationEffect => AdvanvedModuleEffects.cooldownAdrenaline;
+        private bool UseRegenerationRejuvenationEffect => AdvanvedModuleEffects.regenerationRejuventation;
 
         /// <summary>
         /// Whether the player is below the specified maximum HP percentage for the regeneration rejuvenation effect.
         /// </summary>
-        private bool IsBelowRejuvenationMinHpPercentage => (Health.Value / MaxHealth) <= AdvanvedModuleEffects.adrenalineMinHpPercentage;
+        private bool IsBelowRejuvenationMinHpPercentage => (Health.Value / MaxHealth) <= AdvanvedModuleEffects.rejuvenationMinHpPercentage;
 
         /// <summary>
         /// Modifier that increases the regeneration by the value specified by the module for the rejuvenation effect.

@@ -156,7 +156,7 @@ namespace Pawn.Effects.Abilities
             var returnedAbilities = new List<Ability>();
             foreach (var ability in lootableAbilities)
             {
-                var additionalLootCount = ability.MaxLevel - ability.level;
+                var additionalLootCount = ability.MaxLevel == int.MaxValue ? amount : ability.MaxLevel - ability.level;
                 for (int i = 0; i < additionalLootCount; i++)
                 {
                     returnedAbilities.Add(ability);

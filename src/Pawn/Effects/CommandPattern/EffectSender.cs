@@ -15,7 +15,7 @@ namespace Pawn.Effects.CommandPattern
             {
                 foreach (var effect in effects)
                 {
-                    invoker.AddEffect(effect);
+                    invoker.AddEffect(effect.CreateDuplicate());
                 }
             }
         }

@@ -19,7 +19,7 @@ namespace Pawn.Effects.ConcreteEffects
         [NonSerialized]
         public Vector3 origin;
 
-        public CriticalDamageEffect(float damageAmount, float criticalChance, float criticalMultiplier, bool useOrigin = false, Vector3 origin = default)
+        public CriticalDamageEffect(float damageAmount, float criticalChance = 0, float criticalMultiplier = 1, bool useOrigin = false, Vector3 origin = default)
         {
             this.damageAmount = damageAmount;
             this.criticalChance = criticalChance;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Pawn.Enemies;
+using Pawn.Spawning;
 using UnityEngine;
 
 namespace Pawn.Effects.ConcreteEffects

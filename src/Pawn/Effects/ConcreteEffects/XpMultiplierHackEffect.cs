@@ -10,7 +10,7 @@ namespace Pawn.Effects.ConcreteEffects
         [SerializeField] private float automaticXpPercentage;
         private ModuleAbility ability;
         
-        public XpMultiplierHackEffect(ModuleAbility ability, float automaticXpPercentage, float repeatRate, bool useLimitedDuration)
+        public XpMultiplierHackEffect(ModuleAbility ability, float automaticXpPercentage, float repeatRate, bool useLimitedDuration = false)
         {
             this.ability = ability;
             

@@ -12,7 +12,7 @@ namespace Pawn.Effects.TargetFinders
         private bool isHostileToPlayer = false;
         protected abstract bool IsInRange(Vector3 position, float getHitRadius);
 
-        protected bool IsInRange(Enemies.Pawn pawn)
+        protected bool IsInRange(Pawn pawn)
         {
             return IsInRange(pawn.transform.position, pawn.getHitRadius);
         }

@@ -72,7 +72,7 @@ namespace Pawn.Spawning
         private bool isBossWave;
         private bool eliteMode;
         private bool hordeMode;
-        private float nightModeSpawnRateModifier;
+        private float nightModeSpawnRateModifier = 1f;
 
         private SpawnerConfig SpawnerConfig
         {

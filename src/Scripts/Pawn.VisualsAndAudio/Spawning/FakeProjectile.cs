@@ -24,7 +24,7 @@ namespace Pawn.Spawning
             Ticker durationTicker = new Ticker(duration);
             while (!durationTicker.Tick(Time.deltaTime))
             {
-                this.transform.position = Vector3.Lerp(startPosition, endPosition, duration - durationTicker.Remaining);
+                this.transform.position = Vector3.Lerp(startPosition, endPosition, (duration - durationTicker.Remaining) / duration);
 
                 yield return null;
             }

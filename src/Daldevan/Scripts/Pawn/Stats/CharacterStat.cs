@@ -14,7 +14,7 @@ namespace Pawn.Stats
         [SerializeField] private float currentValue;
         [SerializeField] private List<Modifier> modifiers = new List<Modifier>();
 
-        public CharacterStat(StatName statName, float baseValue, Pawn pawn)
+        public CharacterStat(StatName statName, float baseValue, Pawn pawn = null)
         {
             this.statName = statName;
             this.baseValue = baseValue;

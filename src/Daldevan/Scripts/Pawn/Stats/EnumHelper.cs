@@ -5,7 +5,7 @@ namespace Pawn.Stats
 {
     public static class EnumHelper
     {
-        public static StatName GetStatNameFromResourceName(ResourceName resourceName)
+        public static StatName GetStatNameFromResourceName(this ResourceName resourceName)
         {
             switch (resourceName)
             {

@@ -12,7 +12,7 @@ namespace Pawn.Stats
         [SerializeField] private float currentValue;
         [SerializeField] private float startValue;
 
-        public Resource(ResourceName resourceName, float startValue, StatName maxStat, Pawn pawn)
+        public Resource(ResourceName resourceName, float startValue, StatName maxStat, Pawn pawn = null)
         {
             this.resourceName = resourceName;
             this.startValue = startValue;
@@ -20,7 +20,7 @@ namespace Pawn.Stats
             this.maxStat = maxStat;
             this.pawn = pawn;
 
-            pawn.OnStatValueChanged += ReactToMaxChange;
+            if (pawn != null) pawn.OnStatValueChanged += ReactToMaxChange;
         }
         
         public float Value
@@ -32,9 +32,9 @@ namespace Pawn.Stats
         private void SetValue(float value)
         {
             var retVal = value - currentValue;
-            currentValue = Mathf.Clamp(value, 0, pawn.StatContainer.GetStatValue(maxStat));
-            pawn.InvokeOnResourceValueChanged(resourceName, currentValue);
-            pawn.InvokeOnResourceValueChangedByAmount(resourceName, retVal);
+            currentValue = pawn != null ? Mathf.Clamp(value, 0, pawn.StatContainer.GetStatValue(maxStat)) : value;
+            pawn?.InvokeOnResourceValueChanged(resourceName, currentValue);
+            pawn?.InvokeOnResourceValueChangedByAmount(resourceName, retVal);
         }
 
         public void AffectValue(float amount, ModifierType modifierType)

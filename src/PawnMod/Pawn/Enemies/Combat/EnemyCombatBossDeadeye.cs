@@ -54,7 +54,7 @@ namespace Pawn.Enemies.Combat
                 new ProjectileData(MuzzlePositionGround, transform.rotation, projectileSpeed,
                     EnemyStats.GetStatValue(StatName.Damage),
                     area: EnemyStats.GetStatValueOneNotZero(StatName.AreaOfEffect),
-                    duration: EnemyStats.GetStatValueOneNotZero(StatName.Duration), willFadeWhenOutOfRange: true)
+                    duration: EnemyStats.GetStatValueOneNotZero(StatName.Duration), isHostileToPlayer: true, willFadeWhenOutOfRange: true)
                 );
         }
 

@@ -1,7 +1,7 @@
 using System;
 using Pawn.Enemies.Combat;
 using UnityEngine;
-using EnemyCombat = Pawn.Enemies.Combat.EnemyCombat;
+using EnemyCombat = Pawn.Enemies.EnemyCombat;
 
 namespace Pawn.Enemies.ConcreteEnemies
 {
@@ -24,7 +24,7 @@ namespace Pawn.Enemies.ConcreteEnemies
         private bool targetLocked;
         private float attackPositionOffset = 2f;
         private AttackSide currentAttackSide;
-        private EnemyCombatSwipe enemyCombatSwipe;
+        [SerializeField, HideInInspector] private EnemyCombatSwipe enemyCombatSwipe;
 
         protected override bool UseStateAutoIdle => false;
         
@@ -53,10 +53,13 @@ namespace Pawn.Enemies.ConcreteEnemies
             switch (currentState)
             {
                 case PawnState.Idle:
+                    UpdateIdleState();
                     break;
                 case PawnState.Attacking:
+                    UpdateAttackingState();
                     break;
                 case PawnState.Moving:
+                    UpdateMovingState();
                     break;
                 case PawnState.Dead:
                     break;
@@ -67,7 +70,7 @@ namespace Pawn.Enemies.ConcreteEnemies
         
         protected override void UpdateIdleState()
         {
-            movement.LookInto(Player.Player.playerTransform.position);
+            movement.LookInto(Player.Player.playerTransform.position - transform.position);
             SetState(PawnState.Moving);
         }
 

@@ -52,7 +52,7 @@ namespace Pawn.Ultimates.ConcreteUltimates
 
 		protected override void Last()
 		{
-			MaterialSwapper.FadeOutGlowEffect(fadeDuration: 0.5f);
+			MaterialSwapper.FadeOutGlowEffect(duration: 0.5f);
 		}
 		#endregion
 	}

@@ -33,8 +33,8 @@ namespace Pawn.Weapons
         protected override void DoAreaDamage()
         {
             centerAreaTargetFinder.range = bombData.areaOfEffect * 2f * centerAreaMultiplier;
-            IEnumerable<EffectInvoker> centerTargets = centerAreaTargetFinder.FindTargets();
-            IEnumerable<EffectInvoker> outerTargets = circleAreaTargetFinder.FindTargets().Where(x => !centerTargets.Contains(x));
+            IEnumerable<EffectInvoker> centerTargets = centerAreaTargetFinder.FindTargets().ToList();
+            IEnumerable<EffectInvoker> outerTargets = circleAreaTargetFinder.FindTargets().Where(x => !centerTargets.Contains(x)).ToList();
 
             foreach (EffectInvoker target in centerTargets)
             {

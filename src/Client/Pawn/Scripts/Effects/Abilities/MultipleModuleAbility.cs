@@ -25,7 +25,7 @@ namespace Pawn.Effects.Abilities
         public override void LevelUp(EffectInvoker effectInvoker)
         {
             base.LevelUp(effectInvoker);
-            effectInvoker.AddEffect(permanentModifierEffects[level]);
+            effectInvoker.AddEffect(permanentModifierEffects[level - 1]);
         }
     }
 }

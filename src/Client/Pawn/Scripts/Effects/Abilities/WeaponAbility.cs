@@ -89,7 +89,7 @@ namespace Pawn.Effects.Abilities
                 return;
             foreach(KeyValuePair<StatName, Modifier> modifierPair in permanentModifierEffect.StatModifiers)
             {
-                Stat weaponStat = weaponStats.GetStatNullable(modifierPair.Key);
+                CharacterStat weaponStat = weaponStats.GetStatNullable(modifierPair.Key);
                 weaponStat?.AddModifier(modifierPair.Value.CreateDuplicate());
             }
         }

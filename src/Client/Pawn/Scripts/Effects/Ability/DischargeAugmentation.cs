@@ -25,7 +25,7 @@ namespace Pawn.Effects.Abilities
                     ability,
                     dischargeAdditionalCooldownReduction,
                     dischargeInterval,
-                    dischargeActiveTime)
+                    dischargeActiveTime, false)
             );
         }
     }

@@ -24,7 +24,7 @@ namespace Pawn.Effects.Abilities
                 ability,
                 magnetAdditionalRange,
                 magnetInterval,
-                magnetActiveTime)
+                magnetActiveTime, false)
             );
         }
     }

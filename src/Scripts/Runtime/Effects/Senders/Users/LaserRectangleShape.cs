@@ -87,6 +87,8 @@ namespace Pawn.Effects.Senders.Users
             targetMemory.Clear();
             StopAllCoroutines();
             forgetRoutine = null;
+            vfxCooldownRoutine = null;
+            soundCooldownRoutine = null;
         }
 
         private void StartForgetting() => forgetRoutine = StartCoroutine(Forget());

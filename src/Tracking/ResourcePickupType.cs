@@ -1,0 +1,8 @@
+namespace Tracking
+{
+    public enum ResourcePickupType
+    {
+        Health,
+        Estate
+    }
+}

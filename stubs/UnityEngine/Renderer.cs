@@ -1,0 +1,114 @@
+// Part of the stand-in for Unity (not Unity): renderers, plain holders of their materials and settings; nothing is drawn.
+// As in Unity, the first read of material/materials replaces the shared materials by copies owned by this renderer;
+// a renderer without any material gets a new one then.
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        private Material[] m_Materials = new Material[0];
+        private bool m_Instanced;
+
+        public bool enabled { get; set; } = true;
+
+        public Material sharedMaterial
+        {
+            get => m_Materials.Length > 0 ? m_Materials[0] : null;
+            set
+            {
+                if (m_Materials.Length == 0)
+                    m_Materials = new Material[1];
+                m_Materials[0] = value;
+            }
+        }
+
+        public Material[] sharedMaterials
+        {
+            get => (Material[])m_Materials.Clone();
+            set => m_Materials = (Material[])value.Clone();
+        }
+
+        public Material material
+        {
+            get
+            {
+                InstantiateMaterials();
+                if (m_Materials.Length == 0)
+                    m_Materials = new[] { new Material((Shader)null) };
+                return m_Materials[0];
+            }
+            set
+            {
+                sharedMaterial = value;
+                m_Instanced = true;
+            }
+        }
+
+        public Material[] materials
+        {
+            get
+            {
+                InstantiateMaterials();
+                return (Material[])m_Materials.Clone();
+            }
+            set
+            {
+                m_Materials = (Material[])value.Clone();
+                m_Instanced = true;
+            }
+        }
+
+        private void InstantiateMaterials()
+        {
+            if (m_Instanced)
+                return;
+            for (int i = 0; i < m_Materials.Length; i++)
+            {
+                if (m_Materials[i] != null)
+                    m_Materials[i] = new Material(m_Materials[i]);
+            }
+            m_Instanced = true;
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+    }
+
+    public class LineRenderer : Renderer
+    {
+        private Vector3[] m_Positions = new Vector3[2];
+
+        public float startWidth { get; set; } = 1f;
+
+        public float endWidth { get; set; } = 1f;
+
+        public int positionCount
+        {
+            get => m_Positions.Length;
+            set => System.Array.Resize(ref m_Positions, value);
+        }
+
+        public void SetPosition(int index, Vector3 position)
+        {
+            m_Positions[index] = position;
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            return m_Positions[index];
+        }
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public bool emitting { get; set; } = true;
+
+        public void Clear()
+        {
+        }
+    }
+}

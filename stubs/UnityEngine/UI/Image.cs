@@ -1,0 +1,14 @@
+// Part of the stand-in for Unity (not Unity): UnityEngine.UI.Image, a plain holder of what is set on it.
+namespace UnityEngine.UI
+{
+    public class Image : Behaviour
+    {
+        public float fillAmount { get; set; } = 1f;
+
+        public Color color { get; set; } = Color.white;
+
+        public Sprite sprite { get; set; }
+
+        public RectTransform rectTransform => transform as RectTransform ?? GetComponent<RectTransform>();
+    }
+}
