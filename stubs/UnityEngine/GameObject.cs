@@ -51,18 +51,23 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
+        private readonly List<Type> adding = new List<Type>();
+
         public Component AddComponent(Type componentType)
         {
+            // a requirement met by a component being added right now (Movement requires the Pawn that requires it) is met
+            adding.Add(componentType);
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
                 {
-                    if (required != null && GetComponent(required) == null)
+                    if (required != null && GetComponent(required) == null && !adding.Exists(required.IsAssignableFrom))
                     {
                         AddComponent(required);
                     }
                 }
             }
+            adding.Remove(componentType);
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
                 return ReplaceTransform(componentType);

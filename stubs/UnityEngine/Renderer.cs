@@ -1,12 +1,15 @@
 // Part of the stand-in for Unity (not Unity): renderers, plain holders of their materials and settings; nothing is drawn.
 // As in Unity, the first read of material/materials replaces the shared materials by copies owned by this renderer;
-// a renderer without any material gets a new one then.
+// a renderer without any material gets a new one then. A clone made by Instantiate shares the materials again.
+using System.Runtime.CompilerServices;
+
 namespace UnityEngine
 {
     public class Renderer : Component
     {
+        private static readonly ConditionalWeakTable<Renderer, object> s_Instanced = new ConditionalWeakTable<Renderer, object>();
+
         private Material[] m_Materials = new Material[0];
-        private bool m_Instanced;
 
         public bool enabled { get; set; } = true;
 
@@ -39,7 +42,7 @@ namespace UnityEngine
             set
             {
                 sharedMaterial = value;
-                m_Instanced = true;
+                s_Instanced.AddOrUpdate(this, null);
             }
         }
 
@@ -53,20 +56,20 @@ namespace UnityEngine
             set
             {
                 m_Materials = (Material[])value.Clone();
-                m_Instanced = true;
+                s_Instanced.AddOrUpdate(this, null);
             }
         }
 
         private void InstantiateMaterials()
         {
-            if (m_Instanced)
+            if (s_Instanced.TryGetValue(this, out _))
                 return;
             for (int i = 0; i < m_Materials.Length; i++)
             {
                 if (m_Materials[i] != null)
                     m_Materials[i] = new Material(m_Materials[i]);
             }
-            m_Instanced = true;
+            s_Instanced.AddOrUpdate(this, null);
         }
     }
 

@@ -1,0 +1,41 @@
+using System;
+using Pawn.Agents;
+using Pawn.Ultimates;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Cywar.Tests
+{
+    /// <summary>
+    /// Base of every test: a fresh stand-in scene, saved preferences and menu choices, and no exception logged by the game.
+    /// </summary>
+    public abstract class SceneTest : IDisposable
+    {
+        protected const float Frame = 1f / 30f;
+
+        protected SceneTest()
+        {
+            Host.Reset();
+            PlayerPrefs.DeleteAll();
+            AgentMessageBus.selectedAgent = null;
+            UltimateMessageBus.selectedUltimate = null;
+            UnityEngine.Random.InitState(1);
+        }
+
+        /// <summary>Steps frames of the given length for the given game time.</summary>
+        protected static void Run(float seconds, float frame = Frame)
+        {
+            for (float t = 0; t < seconds; t += frame)
+                Host.Step(frame);
+        }
+
+        public void Dispose()
+        {
+            int exceptions = Host.ExceptionCount;
+            Host.Reset();
+            Assert.Equal(0, exceptions);
+        }
+    }
+}
