@@ -18,6 +18,7 @@ namespace Cywar.Example
 
         private static int kills;
         private static int vfxCount;
+        private static int ultimateBullets;
         private static bool ultimateCharged;
 
         public static int Main(string[] args)
@@ -82,7 +83,13 @@ namespace Cywar.Example
                 ultimateCharged = charge >= 1f;
             };
             UltimateMessageBus.OnUltimateKeyPress += () => Print("ultimate key pressed");
-            UltimateMessageBus.OnUltimateDurationTick += remaining => { if (remaining <= 0f) Print("ultimate ends"); };
+            AbilityMessageBus.SpawnBullet += (bulletPrefab, data) => ultimateBullets += bulletPrefab.name == "BarrageBullet" ? 1 : 0;
+            UltimateMessageBus.OnUltimateCooldownTick += cooldown =>
+            {
+                if (0 < ultimateBullets)
+                    Print($"the Barrage fired {ultimateBullets} bullets, cooling down");
+                ultimateBullets = 0;
+            };
             VfxMessageBus.SpawnGunMuzzle += (position, rotation) => vfxCount++;
             VfxMessageBus.SpawnGunHit += (position, rotation) => vfxCount++;
             VfxMessageBus.SpawnDeathVfx += (position, rotation, vfx) => vfxCount++;
