@@ -11,7 +11,7 @@ namespace Pawn.Effects.CommandPattern
 
         public void SendEffects(IEnumerable<EffectInvoker> invokers)
         {
-            foreach (var invoker in invokers)
+            foreach (var invoker in new List<EffectInvoker>(invokers))
             {
                 foreach (var effect in effects)
                 {
