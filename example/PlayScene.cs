@@ -141,7 +141,7 @@ namespace Cywar.Example
         {
             var services = Inactive("Services");
             Add<Camera>(Inactive("Main Camera", services.transform));
-            Add<WeaponParent>(Inactive("WeaponParent", services.transform));
+            Add<FollowPlayerMovement>(Add<WeaponParent>(Inactive("WeaponParent", services.transform)).gameObject);
             Add<InputController>(services);
             Add<TimescaleController>(services);
             Add<ExperienceController>(services, ("experienceConfig", experienceConfig ?? Experience()));

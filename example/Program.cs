@@ -61,7 +61,7 @@ namespace Cywar.Example
             return Host.ExceptionCount == 0 ? 0 : 1;
         }
 
-        private static void Print(string text) => Console.WriteLine($"[{Time.time,6:0.0}] {text}");
+        private static void Print(string text) => Console.WriteLine($"[{Time.time,6:0.0} s, frame {Time.frameCount,4}] {text}");
 
         private static void Listen()
         {
