@@ -325,7 +325,7 @@ namespace Pawn.Spawning
             {
                 foreach (Enemy enemy in enemiesToSpawn)
                 {
-                    if (Collector<Enemy>.collection.Count > this.maxEnemies)
+                    if (Collector<Enemy>.collection.Count >= this.maxEnemies)
                     {
                         break;
                     }
