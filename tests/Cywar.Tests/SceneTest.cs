@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Pawn.Agents;
 using Pawn.Ultimates;
 using UnityEngine;
@@ -18,6 +19,11 @@ namespace Cywar.Tests
         protected SceneTest()
         {
             Host.Reset();
+            // the game's objects are gone, so what still listens on a static event is an earlier test
+            foreach (var type in typeof(Pawn.Pawn).Assembly.GetTypes())
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !type.IsGenericTypeDefinition)
+                        field.SetValue(null, null);
             PlayerPrefs.DeleteAll();
             AgentMessageBus.selectedAgent = null;
             UltimateMessageBus.selectedUltimate = null;
