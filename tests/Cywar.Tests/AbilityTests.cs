@@ -43,7 +43,6 @@ namespace Cywar.Tests
         }
 
         private float Stat(StatName stat) => player.StatContainer.GetStatValue(stat);
-        private float Health => player.GetResourceValue(ResourceName.Health);
         private static void Hit(Pawn.Pawn pawn, float amount) => pawn.ReceiveDamage(new DamageData { amount = amount });
 
         private static PermanentModifierEffect Mod(StatName stat, float value) =>
@@ -174,13 +173,13 @@ namespace Cywar.Tests
             abilities.AddAbilityLevel(maxHealth);
             Assert.Equal(330f, Stat(MaxHealth));
             Hit(player, 200);
-            float hurt = Health;
+            float hurt = Health(player);
             abilities.AddAbilityLevel(boost);
             abilities.AddAbilityLevel(boost);
-            Assert.Equal((hurt + 100, 0.8f), (Health, (float)Math.Round(Stat(CooldownMultiplier), 3)));
+            Assert.Equal((hurt + 100, 0.8f), (Health(player), (float)Math.Round(Stat(CooldownMultiplier), 3)));
             abilities.AddAbilityLevel(repair);
             abilities.AddAbilityLevel(repair);
-            Assert.Equal(hurt + 140, Health);
+            Assert.Equal(hurt + 140, Health(player));
             Assert.Equal(new Ability[] { maxHealth, boost }, abilities.moduleAbilities);
             Assert.Equal(new Ability[] { repair }, abilities.fallbackAbilities);
         }
@@ -277,10 +276,10 @@ namespace Cywar.Tests
             Assert.Equal(1.5f, Stat(MovementSpeedMultiplier));
 
             Hit(player, 50);
-            Assert.Equal((300f, 1f), (Health, Stat(MovementSpeedMultiplier)));
+            Assert.Equal((300f, 1f), (Health(player), Stat(MovementSpeedMultiplier)));
             Assert.InRange(shield.Last(), 0.3f, 0.37f);
             Hit(player, 50);
-            Assert.InRange(Health, 271f, 279f);
+            Assert.InRange(Health(player), 271f, 279f);
             Assert.Equal(0f, shield.Last());
             Run(0.8f);
             Assert.Equal(1f, Stat(MovementSpeedMultiplier));
@@ -298,14 +297,14 @@ namespace Cywar.Tests
             var maxHealth = Augment("ModuleAbility_MaxHealth", Aug<TenacityAugmentation>(("tenacityInvulnerabilityDuration", 1f), ("tenacityCooldownDuration", 3f)));
 
             Hit(player, 1000);
-            Assert.Equal(1f, Health);
+            Assert.Equal(1f, Health(player));
             Run(0.1f);
             Hit(player, 50); // invulnerable
-            Assert.Equal(1f, Health);
+            Assert.Equal(1f, Health(player));
             Assert.Same(maxHealth, cooling);
             Run(3.2f);
             Hit(player, 1000);
-            Assert.Equal((1f, true), (Health, player.gameObject.activeSelf));
+            Assert.Equal((1f, true), (Health(player), player.gameObject.activeSelf));
         }
 
         [Fact]
@@ -315,12 +314,12 @@ namespace Cywar.Tests
             GameplayMessageBus.SpawnHealthPickup += position => healthPacks++;
             GameplayMessageBus.SpawnCurrencyPickup += position => coins++;
             Hit(player, 100);
-            float hurt = Health;
+            float hurt = Health(player);
             Augment("Regeneration", Aug<AbsorptionAugmentation>(("absorptionChance", 1f), ("absorptionAmount", 10f)));
             Augment("CurrencyMultiplier", Aug<FortuneAugmentation>(("fortuneAdditionalDroprate", 1f)));
             Augment("PickupRange", Aug<LootAugmentation>(("lootAdditionalChance", 1f)));
             Hit(Spawn(8, 0, ("baseHealthPackDropChance", 0f), ("currencyDropChance", 0f)), 5000);
-            Assert.Equal((1, 1, hurt + 10), (healthPacks, coins, Health));
+            Assert.Equal((1, 1, hurt + 10), (healthPacks, coins, Health(player)));
         }
 
         [Fact]

@@ -79,7 +79,6 @@ namespace Cywar.Tests
 
         private static List<Enemy> Enemies => Collector<Enemy>.collection;
 
-        private static float Health(Enemy enemy) => enemy.GetResourceValue(ResourceName.Health);
 
         private static void Hit(Enemy enemy, float damage = 1000) => enemy.effectInvoker.AddEffect(new CriticalDamageEffect(damage));
 

@@ -38,7 +38,6 @@ namespace Cywar.Tests
             return player;
         }
 
-        private static float Health(Player player) => player.GetResourceValue(ResourceName.Health);
 
         private static void Hit(Player player, int damage) => player.effectInvoker.AddEffect(new DamageEffect(damage));
 

@@ -30,6 +30,8 @@ namespace Cywar.Tests
             UnityEngine.Random.InitState(1);
         }
 
+        protected static float Health(Pawn.Pawn pawn) => pawn.GetResourceValue(Pawn.Stats.ResourceName.Health);
+
         /// <summary>Steps frames of the given length for the given game time.</summary>
         protected static void Run(float seconds, float frame = Frame)
         {

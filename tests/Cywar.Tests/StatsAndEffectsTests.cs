@@ -65,7 +65,6 @@ namespace Cywar.Tests
             return range > 0 ? PlayScene.Add<T>(sender.gameObject, ("range", range)) : sender;
         }
 
-        private static float Health(Pawn.Pawn pawn) => pawn.GetResourceValue(ResourceName.Health);
         private static float Stat(Pawn.Pawn pawn, StatName stat) => pawn.StatContainer.GetStatValue(stat);
         private static float Speed(Pawn.Pawn pawn) => Stat(pawn, StatName.MovementSpeed);
         private static ModifierDictionary FasterByOne => PlayScene.Modifiers((StatName.MovementSpeed, 1f, ModifierType.Flat));

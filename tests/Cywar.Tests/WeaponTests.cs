@@ -64,7 +64,7 @@ namespace Cywar.Tests
             return enemy;
         }
 
-        private static float Hurt(Pawn.Pawn pawn) => pawn.MaxHealth - pawn.GetResourceValue(ResourceName.Health);
+        private static float Hurt(Pawn.Pawn pawn) => pawn.MaxHealth - Health(pawn);
 
         private static StatResourceConfig WeaponStats(float damage, float cooldown, float range, float speed, float projectiles,
             params (StatName, float)[] more)
