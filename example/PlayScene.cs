@@ -153,7 +153,7 @@ namespace Cywar.Example
                 Set(vfxSpawner, (kind, Vfx(kind)));
             foreach (Transform child in Children(vfxSpawner.transform))
                 child.gameObject.SetActive(true);
-            Add<UltimateSpawner>(Inactive("UltimateSpawner", services.transform));
+            Add<FollowPlayerMovement>(Add<UltimateSpawner>(Inactive("UltimateSpawner", services.transform)).gameObject);
             foreach (Transform child in Children(services.transform))
                 child.gameObject.SetActive(true);
             services.SetActive(true);
@@ -186,6 +186,8 @@ namespace Cywar.Example
         public static Player Player(StatResourceConfig config = null, PassiveSkillHolder passiveSkills = null)
         {
             var gameObject = Inactive("Player");
+            gameObject.layer = LayerMask.NameToLayer("Player");
+            Add<CapsuleCollider>(gameObject).center = new Vector3(0, 1, 0);
             var model = Inactive("Model", gameObject.transform);
             Add<Animator>(model);
             Add<MeshRenderer>(model);
@@ -246,7 +248,9 @@ namespace Cywar.Example
             Set(gun, ("muzzle", muzzle.transform));
             var stats = Stats(0, (StatName.Damage, 10f), (StatName.Cooldown, 0.5f), (StatName.Range, 12f),
                 (StatName.ProjectileSpeed, 20f), (StatName.Projectiles, 1f), (StatName.ProjectileInterval, 0.1f));
-            return WeaponAbility<WeaponAbility>("Gun", gun, stats);
+            var ability = WeaponAbility<WeaponAbility>("Gun", gun, stats);
+            Set(ability.inGameName, ("m_Entry", "Gun"));
+            return ability;
         }
 
         public static WeaponData Reach(float detectRange, float damageRange, float cooldown = 1f)
@@ -276,10 +280,15 @@ namespace Cywar.Example
             return Stats(health, (StatName.Damage, damage), (StatName.MovementSpeed, speed), (StatName.MovementSpeedMultiplier, 1f));
         }
 
-        /// <summary>A melee soldier (the stand-in has no colliders for the swiping soldier's raycast to hit).</summary>
-        public static AttackingEnemy Soldier()
+        /// <summary>A soldier that swipes, its telegraph an image in a child.</summary>
+        public static SoldierAttackingEnemy Soldier(float speed = 2)
         {
-            return Enemy<AttackingEnemy, EnemyCombatMelee>("Soldier", EnemyStats(), Reach(2f, 2.5f));
+            var soldier = Enemy<SoldierAttackingEnemy, EnemyCombatSwipe>("Soldier", EnemyStats(20, 3, speed), Reach(2f, 2.5f));
+            var telegraph = new GameObject("Telegraph");
+            telegraph.transform.SetParent(soldier.transform);
+            telegraph.AddComponent<RectTransform>();
+            telegraph.AddComponent<UnityEngine.UI.Image>();
+            return soldier;
         }
 
         public static AttackingEnemy Shooter()
@@ -330,7 +339,7 @@ namespace Cywar.Example
             UltimateMessageBus.InvokeOnSelectUltimate(Barrage());
             Services();
             var player = Player();
-            var soldier = Soldier();
+            var soldier = Soldier(3.5f);
             var shooter = Shooter();
             EnemySpawner(Waves(new Dictionary<Enemy, int> { { soldier, 4 }, { shooter, 2 } },
                 new Dictionary<Enemy, int> { { soldier, 6 }, { shooter, 4 } }));

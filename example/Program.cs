@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Core.Messaging;
 using Pawn.Enemies;
 using Pawn.Spawning;
@@ -19,6 +20,7 @@ namespace Cywar.Example
         private static int kills;
         private static int vfxCount;
         private static int ultimateBullets;
+        private static string barrageShot;
         private static bool ultimateCharged;
 
         public static int Main(string[] args)
@@ -63,10 +65,17 @@ namespace Cywar.Example
 
         private static void Print(string text) => Console.WriteLine($"[{Time.time,6:0.0} s, frame {Time.frameCount,4}] {text}");
 
+        // the enemy nearest to where the player was hit: a Soldier within its reach of 2.5 m hit it with its swipe
+        private static string Nearest(Vector3 position)
+        {
+            Enemy nearest = Collector<Enemy>.collection.OrderBy(enemy => Vector3.Distance(enemy.transform.position, position)).FirstOrDefault();
+            return nearest ? $", nearest enemy {nearest.name} {Vector3.Distance(nearest.transform.position, position):0.0} m away" : "";
+        }
+
         private static void Listen()
         {
             MessageBus.OnDamage += (position, amount, isCritical, isPlayer) =>
-                Print(isPlayer ? $"player takes {amount:0.0} damage" : $"enemy takes {amount:0.0} damage{(isCritical ? " (critical)" : "")}");
+                Print(isPlayer ? $"player takes {amount:0.0} damage{Nearest(position)}" : $"enemy takes {amount:0.0} damage{(isCritical ? " (critical)" : "")}");
             MessageBus.OnEvade += position => Print("player evades");
             MessageBus.OnHeal += (position, amount) => { if (0 < amount) Print($"player heals {amount:0.0}"); };
             MessageBus.OnGamePaused += isPaused => Print(isPaused ? "game paused" : "game resumed");
@@ -83,11 +92,17 @@ namespace Cywar.Example
                 ultimateCharged = charge >= 1f;
             };
             UltimateMessageBus.OnUltimateKeyPress += () => Print("ultimate key pressed");
-            AbilityMessageBus.SpawnBullet += (bulletPrefab, data) => ultimateBullets += bulletPrefab.name == "BarrageBullet" ? 1 : 0;
+            AbilityMessageBus.SpawnBullet += (bulletPrefab, data) =>
+            {
+                if (bulletPrefab.name != "BarrageBullet")
+                    return;
+                ultimateBullets++;
+                barrageShot = $"from {data.startPosition} with the player at {Pawn.Player.Player.playerTransform.position}";
+            };
             UltimateMessageBus.OnUltimateCooldownTick += cooldown =>
             {
                 if (0 < ultimateBullets)
-                    Print($"the Barrage fired {ultimateBullets} bullets, cooling down");
+                    Print($"the Barrage fired {ultimateBullets} bullets, the last {barrageShot}, cooling down");
                 ultimateBullets = 0;
             };
             VfxMessageBus.SpawnGunMuzzle += (position, rotation) => vfxCount++;

@@ -27,6 +27,8 @@ namespace UnityEngine
 
         public bool activeSelf => activeSelfValue;
 
+        public int layer { get; set; }
+
         public bool activeInHierarchy
         {
             get

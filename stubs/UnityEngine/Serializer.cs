@@ -174,6 +174,7 @@ namespace UnityEngine
             {
                 var clone = new GameObject(original.name);
                 clone.SetActiveSelfSilently(original.activeSelf);
+                clone.layer = original.layer;
                 Transform source = original.transform;
                 Transform target = source.GetType() == typeof(Transform) ? clone.transform : clone.ReplaceTransform(source.GetType());
                 target.localPosition = source.localPosition;

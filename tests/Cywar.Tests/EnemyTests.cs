@@ -136,6 +136,24 @@ namespace Cywar.Tests
             return dummy;
         }
 
+        private static AttackingEnemy Dasher()
+        {
+            var dasher = Attacker<EnemyCombatDash>(Reach(5, 1.5f, 5), ("dashSpeed", 15f),
+                ("overshootDistance", 4f), ("telegraphPrefab", WithRenderer<RectTelegraphScaler>()), ("dashVfxPrefab", Vfx("Dash")),
+                ("dashModifiers", new PermanentModifierEffect(new ModifierDictionary())), ("knockbackAgainstEnemies", new KnockbackData { velocity = 10f }));
+            Finder(dasher, 1.5f, false);
+            return dasher;
+        }
+
+        // A wall on the obstacle layer, across the x axis at x.
+        private static GameObject Wall(float x, float z = 0)
+        {
+            var wall = new GameObject("Wall") { layer = LayerMask.NameToLayer("Obstacle") };
+            wall.transform.position = new Vector3(x, 1, z);
+            Add<BoxCollider>(wall).size = new Vector3(0.5f, 3, 4);
+            return wall;
+        }
+
         private static AttackingEnemy Attacker<TCombat>(WeaponData reach, params (string, object)[] fields) where TCombat : Component =>
             Enemy<AttackingEnemy, TCombat>(typeof(TCombat).Name, Stats(3), reach, fields);
 
@@ -394,10 +412,7 @@ namespace Cywar.Tests
         public void DashersAndCommandersDashPastThePlayerAndKamikazesBlowUp()
         {
             Fresh();
-            var dasher = Attacker<EnemyCombatDash>(Reach(5, 1.5f, 5), ("dashSpeed", 15f),
-                ("overshootDistance", 4f), ("telegraphPrefab", WithRenderer<RectTelegraphScaler>()), ("dashVfxPrefab", Vfx("Dash")),
-                ("dashModifiers", new PermanentModifierEffect(new ModifierDictionary())), ("knockbackAgainstEnemies", new KnockbackData { velocity = 10f }));
-            Finder(dasher, 1.5f, false);
+            var dasher = Dasher();
             var bystander = Place(Dummy(), 2f);
             bystander.transform.position = new Vector3(2, 0, 0.5f);
             dasher = Place(dasher, 5f);
@@ -429,15 +444,24 @@ namespace Cywar.Tests
         }
 
         [Fact]
-        public void SwipersShowTheirTelegraphRidersChargeAndAegisShieldsTheFront()
+        public void SwipersHitOncePerSweepWhatTheirRayReachesRidersChargeAndAegisShieldsTheFront()
         {
-            // The stand-in has no colliders, so the swipe's Physics.Raycast never finds the player: the telegraph is what shows.
             Fresh();
             var soldier = Place(Swiper<SoldierAttackingEnemy>(Reach(2, 2.5f)), 2.5f);
             Run(0.2f);
             Assert.True(Telegraph(soldier).activeSelf);
-            Assert.Equal(0, HitsAfter(0.3f));
+            Assert.Equal(1, HitsAfter(0.8f));
             Assert.False(Telegraph(soldier).activeSelf);
+            // In damage range (the player's hit radius counts) but beyond the ray's reach, or sweeping behind itself: no hit.
+            foreach (var (x, baseAngle) in new[] { (3.2f, 0f), (2.5f, 180f) })
+            {
+                Fresh();
+                var swiper = Swiper<SoldierAttackingEnemy>(Reach(2, 2.5f));
+                swiper.GetComponent<EnemyCombatSwipe>().baseAngle = baseAngle;
+                Set(swiper, ("isFollowingPlayer", false));
+                Place(swiper, x);
+                Assert.Equal(0, HitsAfter(1.5f));
+            }
 
             // Slip: the rider's state cases were empty, it looked into the player's position, and its swipe was not serialized.
             Fresh();
@@ -461,6 +485,33 @@ namespace Cywar.Tests
             Assert.Equal(90f, Health(aegis));
             aegis.effectInvoker.AddEffect(new CriticalDamageEffect(20, 0, 1, true, new Vector3(20, 0, 0)));
             Assert.Equal(70f, Health(aegis));
+        }
+
+        [Fact]
+        public void WallsBlockTheLineOfSightAndShortenDashesAndLaserBeams()
+        {
+            Fresh();
+            var wall = Wall(1.5f);
+            var attacker = Attacker<EnemyCombatMelee>(Reach(3, 3, 0.5f));
+            Set(attacker, ("isFollowingPlayer", false));
+            Place(attacker, 2.5f);
+            Assert.Equal(0, HitsAfter(1f));
+            wall.SetActive(false);
+            Assert.True(HitsAfter(1f) > 0);
+
+            Fresh();
+            Wall(-1.5f);
+            var dasher = Place(Dasher(), 5f);
+            Assert.Equal(1, HitsAfter(1.4f));
+            Assert.InRange(dasher.transform.position.x, -1.8f, -1.25f);
+
+            Fresh();
+            var laser = Object.Instantiate(Laser());
+            laser.transform.position = new Vector3(0, 0, 5);
+            laser.transform.rotation = Quaternion.LookRotation(Vector3.right);
+            Wall(3f, 5);
+            Run(Frame);
+            Assert.Equal(2.75f, laser.GetComponent<RectangularTargetFinder>().length, 2);
         }
 
         [Fact]
