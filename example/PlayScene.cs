@@ -177,7 +177,7 @@ namespace Cywar.Example
         {
             return Stats(health, (StatName.MovementSpeed, 5f), (StatName.Regeneration, 2f), (StatName.MovementSpeedMultiplier, 1f),
                 (StatName.DamageMultiplier, 1f), (StatName.CooldownMultiplier, 1f), (StatName.CriticalChance, 0.1f),
-                (StatName.CriticalMultiplier, 2f), (StatName.XpValueMultiplier, 1f), (StatName.Revive, 0f),
+                (StatName.CriticalMultiplier, 2f), (StatName.XpValueMultiplier, 1f), (StatName.CurrencyMultiplier, 1f), (StatName.Revive, 0f),
                 (StatName.KnockbackMultiplier, 1f), (StatName.ProjectileSpeedMultiplier, 1f), (StatName.AreaOfEffectMultiplier, 1f),
                 (StatName.DurationMultiplier, 1f), (StatName.PickupRangeMultiplier, 1f));
         }

@@ -209,6 +209,23 @@ namespace Cywar.Tests
         }
 
         [Fact]
+        public void AugmentingWithoutAPrefabAddsTheLevelsOnlyOnce()
+        {
+            var gun = Levelled<WeaponAbility>(GunPrefab("Gun"), Stats(0, (Damage, 5f), (Cooldown, 0.5f), (StatName.Range, 12f),
+                (ProjectileSpeed, 20f), (Projectiles, 1f), (ProjectileInterval, 0.1f)), Mod(Damage, 3f), Mod(Damage, 4f));
+            var augmentations = Array.CreateInstance(Hidden("WeaponAugmentationData"), 1);
+            augmentations.SetValue(Nested("WeaponAugmentationData", ("weaponLevel", Nested("WeaponLevel", ("permanentModifierEffect", Mod(Damage, 30f))))), 0);
+            Set(gun, ("weaponAugmentations", augmentations));
+            Spawn(6, 0, ("isFollowingPlayer", false));
+            abilities.AddAbilityLevel(gun);
+            abilities.AddAbilityLevel(gun);
+            gun.UnlockAugmentations();
+            abilities.AugmentAbility(gun, 0);
+            Run(0.6f);
+            Assert.Equal((1, 42f), (WeaponParent.Transform.childCount, shotDamages.Last()));
+        }
+
+        [Fact]
         public async Task DraftLootboxAndHoverFollowUnlocksSlotsAndLevelsAndLootboxReturnsAfterAnInstantPick()
         {
             PlayerPreferences.isModuleUnlockedAOE = true;
@@ -290,6 +307,18 @@ namespace Cywar.Tests
         }
 
         [Fact]
+        public void AHitTheShieldAbsorbsWholeDoesNotStopRegenerationAfterLaterHits()
+        {
+            Augment("MaxHealth", Aug<ProtectionAugmentation>(("protectionHpPercentage", .25f), ("protectionRegenerationMinNoDamageTime", 10f)));
+            Hit(player, 50);
+            Assert.Equal(300f, Health(player));
+            Hit(player, 50);
+            float hurt = Health(player);
+            Run(5.1f);
+            Assert.Equal(hurt + 2, Health(player)); // Regeneration 2
+        }
+
+        [Fact]
         public void TenacitySurvivesALethalHitThenCoolsDownOnTheMaxHealthModule()
         {
             Ability cooling = null;
@@ -320,6 +349,14 @@ namespace Cywar.Tests
             Augment("PickupRange", Aug<LootAugmentation>(("lootAdditionalChance", 1f)));
             Hit(Spawn(8, 0, ("baseHealthPackDropChance", 0f), ("currencyDropChance", 0f)), 5000);
             Assert.Equal((1, 1, hurt + 10), (healthPacks, coins, Health(player)));
+        }
+
+        [Fact]
+        public void CurrencyIsMultipliedByThePlayersCurrencyMultiplierAndByGreed()
+        {
+            Augment("CurrencyMultiplier", Aug<GreedAugmentation>(("greedRewardMultiplier", 2f)), Mod(CurrencyMultiplier, .5f));
+            player.effectInvoker.AddEffect(new CurrencyEffect(10));
+            Assert.Equal(30, PlayerPreferences.currency); // 10 × 1.5 × 2
         }
 
         [Fact]

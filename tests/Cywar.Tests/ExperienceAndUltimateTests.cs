@@ -224,6 +224,16 @@ namespace Cywar.Tests
         }
 
         [Fact]
+        public void TheBarrageFiresItsRingAroundThePlayerWhereverItStands()
+        {
+            var player = Start(PlayScene.Barrage(chargeNeeded: 0));
+            player.transform.position = new Vector3(5, 0, 0);
+            Run(Frame);
+            PressUltimate();
+            Assert.All(bullets, b => Assert.Equal(1.5f, Vector3.Distance(new Vector3(5, 0, 0), b.data.startPosition), 3));
+        }
+
+        [Fact]
         public void FlameGrenadeFliesInAnArcThenExplodesAndBurnsEnemiesAndDestructiblesInItsCircle()
         {
             var launch = PlayScene.Asset<AudioEvent>("Launch");

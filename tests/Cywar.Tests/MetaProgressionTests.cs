@@ -183,15 +183,14 @@ namespace Cywar.Tests
         [Fact]
         public void CurrencyIsAddedToTheSavedCurrencyAndACurrencyEffectPaysThroughTheAbilityController()
         {
-            PlayerPreferences.currency = 50;
-            CurrencyHelper.AddCurrency(25);
-            Assert.Equal(75, PlayerPreferences.currency);
-
             float collected = 0;
             Action<ResourcePickupType, float> onCollected = (type, amount) => collected += type == ResourcePickupType.Estate ? amount : 0;
             TrackingMessageBus.ResourceCollected += onCollected;
             PlayScene.Services();
             var player = PlayScene.Player();
+            PlayerPreferences.currency = 50;
+            CurrencyHelper.AddCurrency(25);
+            Assert.Equal(75, PlayerPreferences.currency);
             var bag = PlayScene.Asset<InstantAbility>("CurrencyBag", ("abilityType", AbilityType.Fallback));
             bag.instantEffects.Add(new CurrencyEffect(30));
             player.abilityController.AddAbilityLevel(bag);

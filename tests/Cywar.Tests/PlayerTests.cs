@@ -334,5 +334,18 @@ namespace Cywar.Tests
                 VfxMessageBus.SpawnDeathVfx -= onVfx;
             }
         }
+
+        [Fact]
+        public void APlayerWithoutRevivesKilledLosesTheGameAndExplodes()
+        {
+            var player = PlayerWith();
+            var gameOver = new List<bool>();
+            int explosions = 0;
+            MessageBus.GameOver += gameOver.Add;
+            VfxMessageBus.SpawnPlayerDeathExplosion += (position, rotation) => explosions++;
+            Hit(player, 1000);
+            Assert.Equal(new[] { false }, gameOver);
+            Assert.Equal(1, explosions);
+        }
     }
 }

@@ -162,7 +162,7 @@ namespace Pawn
         private void StartHealthRegeneration()
         {
             if (IsHealing || Health == null ||
-                StatContainer.GetStatValue(StatName.Regeneration) == 0) return;
+                StatContainer.GetStatValue(StatName.Regeneration) == 0 || MaxHealth <= Health.Value) return;
             healthRegenerationCoroutine = StartCoroutine(HealthRegeneration());
         }
 

@@ -81,6 +81,7 @@ namespace Pawn.Player
             playerTransform = transform;
 
             MessageBus.OnRevive += ReactToRevive;
+            MessageBus.GameOver += ReactToGameOver;
 
             GameplayMessageBus.EnemyDeath += ReactToEnemyDeath;
             MessageBus.OnHeal += ReactToHeal;
@@ -94,7 +95,6 @@ namespace Pawn.Player
             InputController.VirtualPadUpdate += ProcessInput;
             GameplayMessageBus.DraftClosed += BlockUltimateForOneFrame;
             MessageBus.OnGamePaused += BlockUltimateWhenUnpausing;
-            MessageBus.GameOver += ReactToGameOver;
         }
 
         protected override void OnDisable()
@@ -104,7 +104,6 @@ namespace Pawn.Player
             InputController.VirtualPadUpdate -= ProcessInput;
             GameplayMessageBus.DraftClosed -= BlockUltimateForOneFrame;
             MessageBus.OnGamePaused -= BlockUltimateWhenUnpausing;
-            MessageBus.GameOver -= ReactToGameOver;
         }
 
         private void OnDestroy()
@@ -113,6 +112,7 @@ namespace Pawn.Player
             playerTransform = null;
 
             MessageBus.OnRevive -= ReactToRevive;
+            MessageBus.GameOver -= ReactToGameOver;
 
             GameplayMessageBus.EnemyDeath -= ReactToEnemyDeath;
             MessageBus.OnHeal -= ReactToHeal;

@@ -74,7 +74,7 @@ namespace Pawn.Effects.Abilities
                 Init(effectInvoker, fullUpgradePrefab);
             }
             
-            for (int i = 0; i < MaxLevel; i++)
+            for (int i = 0; fullUpgradePrefab != null && i < MaxLevel; i++)
             {
                 AddPermanentModifier(weaponLevels[i].permanentModifierEffect);
             }
