@@ -9,22 +9,14 @@ namespace UnityEngine
         [SerializeField] private float m_Time;
         [SerializeField] private float m_Value;
 
-        public Keyframe(float time, float value)
-        {
-            m_Time = time;
-            m_Value = value;
-        }
-
         public float time
         {
             get => m_Time;
-            set => m_Time = value;
         }
 
         public float value
         {
             get => m_Value;
-            set => m_Value = value;
         }
     }
 
@@ -36,27 +28,6 @@ namespace UnityEngine
         public AnimationCurve()
         {
             m_Keys = new Keyframe[0];
-        }
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            m_Keys = (Keyframe[])keys.Clone();
-            Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
-        }
-
-        public Keyframe[] keys
-        {
-            get => (Keyframe[])m_Keys.Clone();
-            set
-            {
-                m_Keys = (Keyframe[])value.Clone();
-                Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
-            }
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
 
         public float Evaluate(float time)

@@ -10,9 +10,7 @@ namespace UnityEngine
 
         private readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
         private readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
-        private readonly Dictionary<int, int> m_Integers = new Dictionary<int, int>();
         private readonly List<string> m_Layers = new List<string> { "Base Layer" };
-        private readonly Dictionary<int, int> m_PlayedStates = new Dictionary<int, int>();
 
         public float speed { get; set; } = 1f;
 
@@ -77,26 +75,6 @@ namespace UnityEngine
             return m_Floats.TryGetValue(id, out float value) ? value : 0f;
         }
 
-        public void SetInteger(string name, int value)
-        {
-            SetInteger(StringToHash(name), value);
-        }
-
-        public void SetInteger(int id, int value)
-        {
-            m_Integers[id] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return GetInteger(StringToHash(name));
-        }
-
-        public int GetInteger(int id)
-        {
-            return m_Integers.TryGetValue(id, out int value) ? value : 0;
-        }
-
         public void SetTrigger(string name)
         {
             SetTrigger(StringToHash(name));
@@ -105,16 +83,6 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             m_Bools[id] = true;
-        }
-
-        public void ResetTrigger(string name)
-        {
-            ResetTrigger(StringToHash(name));
-        }
-
-        public void ResetTrigger(int id)
-        {
-            m_Bools[id] = false;
         }
 
         public int GetLayerIndex(string layerName)
@@ -135,7 +103,6 @@ namespace UnityEngine
 
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            m_PlayedStates[layer < 0 ? 0 : layer] = stateNameHash;
         }
     }
 

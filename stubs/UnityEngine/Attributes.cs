@@ -1,4 +1,4 @@
-// Part of the stand-in for Unity (not Unity): the inspector and serialization attributes, and ISerializationCallbackReceiver.
+// Part of the stand-in for Unity (not Unity): the inspector and serialization attributes.
 using System;
 
 namespace UnityEngine
@@ -21,7 +21,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, Inherited = true, AllowMultiple = false)]
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, Inherited = true, AllowMultiple = true)]
@@ -92,11 +91,6 @@ namespace UnityEngine
         public readonly bool showAlpha;
         public readonly bool hdr;
 
-        public ColorUsageAttribute(bool showAlpha)
-        {
-            this.showAlpha = showAlpha;
-        }
-
         public ColorUsageAttribute(bool showAlpha, bool hdr)
         {
             this.showAlpha = showAlpha;
@@ -116,37 +110,16 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
 
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
         }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteAlways : Attribute
     {
-    }
-
-    public interface ISerializationCallbackReceiver
-    {
-        void OnBeforeSerialize();
-        void OnAfterDeserialize();
     }
 }
 
@@ -155,13 +128,8 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        private readonly string m_oldName;
-
         public FormerlySerializedAsAttribute(string oldName)
         {
-            m_oldName = oldName;
         }
-
-        public string oldName => m_oldName;
     }
 }

@@ -4,13 +4,7 @@ namespace UnityEngine
 {
     public abstract class Collider : Component
     {
-        [SerializeField] private bool m_Enabled = true;
-
-        public bool enabled
-        {
-            get => m_Enabled;
-            set => m_Enabled = value;
-        }
+        public bool enabled { get; set; } = true;
 
         // Distance along the ray (direction of length 1) to where it enters the shape; a ray starting inside finds nothing.
         internal abstract bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out float distance);

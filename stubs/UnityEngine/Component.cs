@@ -1,6 +1,4 @@
 // Part of the stand-in for Unity (not Unity): Component, a part of a GameObject.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -21,11 +19,6 @@ namespace UnityEngine
             return owner.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return owner.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return owner.GetComponents<T>();
@@ -39,11 +32,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return owner.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return owner.GetComponentInParent<T>();
         }
     }
 }

@@ -61,12 +61,10 @@ namespace UnityEngine
             adding.Add(componentType);
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                Type required = require.m_Type0;
+                if (required != null && GetComponent(required) == null && !adding.Exists(required.IsAssignableFrom))
                 {
-                    if (required != null && GetComponent(required) == null && !adding.Exists(required.IsAssignableFrom))
-                    {
-                        AddComponent(required);
-                    }
+                    AddComponent(required);
                 }
             }
             adding.Remove(componentType);
@@ -150,22 +148,6 @@ namespace UnityEngine
             var found = new List<T>();
             CollectInChildren(found, includeInactive);
             return found.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform current = transformComponent; current != null; current = current.parentTransform)
-            {
-                if (current.gameObject.activeInHierarchy)
-                {
-                    T found = current.gameObject.GetComponent<T>();
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return default;
         }
 
         internal void SetActiveSelfSilently(bool value)

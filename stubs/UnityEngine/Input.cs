@@ -16,60 +16,14 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
         Space = 32,
-        Alpha0 = 48,
-        Alpha1 = 49,
-        Alpha2 = 50,
-        Alpha3 = 51,
-        Alpha4 = 52,
-        Alpha5 = 53,
-        Alpha6 = 54,
-        Alpha7 = 55,
-        Alpha8 = 56,
-        Alpha9 = 57,
-        A = 97,
-        B = 98,
-        C = 99,
-        D = 100,
-        E = 101,
-        F = 102,
-        G = 103,
-        H = 104,
-        I = 105,
-        J = 106,
-        K = 107,
-        L = 108,
-        M = 109,
-        N = 110,
-        O = 111,
-        P = 112,
-        Q = 113,
-        R = 114,
-        S = 115,
-        T = 116,
-        U = 117,
-        V = 118,
-        W = 119,
-        X = 120,
-        Y = 121,
-        Z = 122,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
     }
 
     public static class Input
@@ -93,11 +47,6 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key)
-        {
-            return s_DownKeys.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
         {
             return s_DownKeys.Contains(key);
         }
@@ -130,18 +79,15 @@ namespace UnityEngine
             {
                 if (!s_FingerDown)
                 {
-                    s_Touch.deltaPosition = Vector2.zero;
                     s_Touch.phase = TouchPhase.Ended;
                 }
                 else if (s_FingerPosition != s_Touch.position)
                 {
-                    s_Touch.deltaPosition = s_FingerPosition - s_Touch.position;
                     s_Touch.position = s_FingerPosition;
                     s_Touch.phase = TouchPhase.Moved;
                 }
                 else
                 {
-                    s_Touch.deltaPosition = Vector2.zero;
                     s_Touch.phase = TouchPhase.Stationary;
                 }
             }
@@ -150,9 +96,7 @@ namespace UnityEngine
                 s_HasTouch = true;
                 s_Touch = new Touch
                 {
-                    fingerId = 0,
                     position = s_FingerPosition,
-                    deltaPosition = Vector2.zero,
                     phase = TouchPhase.Began,
                 };
             }

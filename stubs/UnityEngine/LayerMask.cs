@@ -21,12 +21,6 @@ namespace UnityEngine
 
         [SerializeField] private int m_Mask;
 
-        public int value
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
-
         public static implicit operator int(LayerMask mask)
         {
             return mask.m_Mask;

@@ -5,12 +5,6 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        public static Shader Find(string name)
-        {
-            Shader shader = new Shader();
-            shader.name = name;
-            return shader;
-        }
     }
 
     public class Material : Object
@@ -40,12 +34,6 @@ namespace UnityEngine
         }
 
         public Shader shader { get; set; }
-
-        public Color color
-        {
-            get => GetColor("_Color");
-            set => SetColor("_Color", value);
-        }
 
         public void SetFloat(string name, float value)
         {

@@ -8,8 +8,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public static readonly float Epsilon = float.Epsilon;
 
         public static float Clamp(float value, float min, float max)
@@ -40,71 +38,9 @@ namespace UnityEngine
             return a < b ? a : b;
         }
 
-        public static float Min(params float[] values)
-        {
-            if (values.Length == 0)
-                return 0f;
-            float min = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] < min)
-                    min = values[i];
-            }
-            return min;
-        }
-
-        public static int Min(int a, int b)
-        {
-            return a < b ? a : b;
-        }
-
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0)
-                return 0;
-            int min = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] < min)
-                    min = values[i];
-            }
-            return min;
-        }
-
         public static float Max(float a, float b)
         {
             return a > b ? a : b;
-        }
-
-        public static float Max(params float[] values)
-        {
-            if (values.Length == 0)
-                return 0f;
-            float max = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] > max)
-                    max = values[i];
-            }
-            return max;
-        }
-
-        public static int Max(int a, int b)
-        {
-            return a > b ? a : b;
-        }
-
-        public static int Max(params int[] values)
-        {
-            if (values.Length == 0)
-                return 0;
-            int max = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] > max)
-                    max = values[i];
-            }
-            return max;
         }
 
         public static float Abs(float f)
@@ -122,24 +58,9 @@ namespace UnityEngine
             return (float)Math.Floor(f);
         }
 
-        public static int FloorToInt(float f)
-        {
-            return (int)Math.Floor(f);
-        }
-
-        public static float Ceil(float f)
-        {
-            return (float)Math.Ceiling(f);
-        }
-
         public static int CeilToInt(float f)
         {
             return (int)Math.Ceiling(f);
-        }
-
-        public static float Round(float f)
-        {
-            return (float)Math.Round(f);
         }
 
         public static int RoundToInt(float f)
@@ -177,26 +98,9 @@ namespace UnityEngine
             return (float)Math.Tan(f);
         }
 
-        public static float Acos(float f)
-        {
-            return (float)Math.Acos(f);
-        }
-
-        public static float Atan2(float y, float x)
-        {
-            return (float)Math.Atan2(y, x);
-        }
-
         public static float Lerp(float a, float b, float t)
         {
             return a + (b - a) * Clamp01(t);
-        }
-
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a != b)
-                return Clamp01((value - a) / (b - a));
-            return 0f;
         }
 
         public static float MoveTowards(float current, float target, float maxDelta)
@@ -204,22 +108,6 @@ namespace UnityEngine
             if (Abs(target - current) <= maxDelta)
                 return target;
             return current + Sign(target - current) * maxDelta;
-        }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-        }
-
-        public static float Repeat(float t, float length)
-        {
-            return Clamp(t - Floor(t / length) * length, 0f, length);
-        }
-
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Abs(t - length);
         }
     }
 }

@@ -30,15 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutine coroutine = coroutines.Find(c => c.root == routine);
-            if (coroutine != null)
-            {
-                coroutine.Stop();
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine coroutine in coroutines.ToArray())

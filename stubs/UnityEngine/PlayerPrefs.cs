@@ -17,58 +17,9 @@ namespace UnityEngine
             return s_Values.TryGetValue(key, out object value) && value is int i ? i : defaultValue;
         }
 
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            s_Values[key] = value;
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return s_Values.TryGetValue(key, out object value) && value is float f ? f : defaultValue;
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static void SetString(string key, string value)
-        {
-            s_Values[key] = value;
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            return s_Values.TryGetValue(key, out object value) && value is string s ? s : defaultValue;
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
-        }
-
-        public static bool HasKey(string key)
-        {
-            return s_Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            s_Values.Remove(key);
-        }
-
         public static void DeleteAll()
         {
             s_Values.Clear();
-        }
-
-        public static void Save()
-        {
         }
     }
 }

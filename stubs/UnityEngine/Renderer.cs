@@ -27,7 +27,6 @@ namespace UnityEngine
         public Material[] sharedMaterials
         {
             get => (Material[])m_Materials.Clone();
-            set => m_Materials = (Material[])value.Clone();
         }
 
         public Material material
@@ -38,11 +37,6 @@ namespace UnityEngine
                 if (m_Materials.Length == 0)
                     m_Materials = new[] { new Material((Shader)null) };
                 return m_Materials[0];
-            }
-            set
-            {
-                sharedMaterial = value;
-                s_Instanced.AddOrUpdate(this, null);
             }
         }
 
@@ -88,12 +82,6 @@ namespace UnityEngine
         public float startWidth { get; set; } = 1f;
 
         public float endWidth { get; set; } = 1f;
-
-        public int positionCount
-        {
-            get => m_Positions.Length;
-            set => System.Array.Resize(ref m_Positions, value);
-        }
 
         public void SetPosition(int index, Vector3 position)
         {

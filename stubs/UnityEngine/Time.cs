@@ -5,15 +5,11 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
 
-        public static float unscaledDeltaTime { get; internal set; }
-
         public static float time => (float)Host.time;
-
-        public static float unscaledTime => (float)Host.unscaledTime;
 
         public static float timeScale { get; set; } = 1f;
 
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
 
         public static int frameCount { get; internal set; }
     }

@@ -29,13 +29,11 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
         }
 
         public Vector3 forward
         {
             get => rotation * Vector3.forward;
-            set => rotation = Quaternion.LookRotation(value);
         }
 
         public Vector3 right => rotation * Vector3.right;
@@ -45,7 +43,6 @@ namespace UnityEngine
         public Transform parent
         {
             get => parentTransform;
-            set => SetParent(value, true);
         }
 
         public int childCount => children.Count;

@@ -5,6 +5,5 @@ namespace TeppichsTools.Data
 {
     public class PickedColor : ScriptableObject
     {
-        public Color color;
     }
 }

@@ -8,15 +8,6 @@ namespace UnityEngine.Localization
     {
         [SerializeField] private string m_Entry;
 
-        public LocalizedString()
-        {
-        }
-
-        public LocalizedString(string entry)
-        {
-            m_Entry = entry;
-        }
-
         public string GetLocalizedString()
         {
             return m_Entry ?? "";

@@ -6,10 +6,6 @@ namespace UnityEngine.UI
     {
         public float fillAmount { get; set; } = 1f;
 
-        public Color color { get; set; } = Color.white;
-
-        public Sprite sprite { get; set; }
-
         public RectTransform rectTransform => transform as RectTransform ?? GetComponent<RectTransform>();
     }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine.VFX
         private const string LifetimeName = "Lifetime";
 
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
-        private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
         private readonly Dictionary<string, Vector3> m_Vector3s = new Dictionary<string, Vector3>();
 
         private bool m_Playing;
@@ -31,29 +29,9 @@ namespace UnityEngine.VFX
             return m_Floats.TryGetValue(name, out float f) ? f : 0f;
         }
 
-        public bool HasFloat(string name)
-        {
-            return m_Floats.ContainsKey(name);
-        }
-
-        public void SetInt(string name, int i)
-        {
-            m_Ints[name] = i;
-        }
-
-        public void SetBool(string name, bool b)
-        {
-            m_Bools[name] = b;
-        }
-
         public void SetVector3(string name, Vector3 v)
         {
             m_Vector3s[name] = v;
-        }
-
-        public Vector3 GetVector3(string name)
-        {
-            return m_Vector3s.TryGetValue(name, out Vector3 v) ? v : Vector3.zero;
         }
 
         public void Play()
@@ -61,11 +39,6 @@ namespace UnityEngine.VFX
             m_Playing = true;
             m_EventSent = false;
             m_PlayTime = 0f;
-        }
-
-        public void Stop()
-        {
-            m_Playing = false;
         }
 
         private void OnEnable()
