@@ -68,7 +68,7 @@ namespace Cywar.Example
         // the enemy nearest to where the player was hit: a Soldier within its reach of 2.5 m hit it with its swipe
         private static string Nearest(Vector3 position)
         {
-            Enemy nearest = Collector<Enemy>.collection.OrderBy(enemy => Vector3.Distance(enemy.transform.position, position)).FirstOrDefault();
+            Enemy nearest = Collector<Enemy>.collection.MinBy(enemy => Vector3.Distance(enemy.transform.position, position));
             return nearest ? $", nearest enemy {nearest.name} {Vector3.Distance(nearest.transform.position, position):0.0} m away" : "";
         }
 

@@ -70,7 +70,7 @@ namespace UnityEngine
 
         private static IEnumerable<Collider> Colliders(int layerMask)
         {
-            foreach (GameObject gameObject in Host.gameObjects.ToArray())
+            foreach (GameObject gameObject in Host.gameObjects)
             {
                 if (gameObject.activeInHierarchy && (layerMask & (1 << gameObject.layer)) != 0)
                 {

@@ -96,6 +96,19 @@ namespace Cywar.Tests
             Levelled<WeaponAbility>(GunPrefab("Gun"), Stats(0, (Damage, 10f), (Cooldown, 0.5f), (StatName.Range, 12f), (ProjectileSpeed, 20f),
                 (Projectiles, 1f), (ProjectileInterval, 0.1f)), levels);
 
+        // Gives the gun one augmentation, levels it up twice with an enemy to shoot at and augments it.
+        private void LevelAndAugment(WeaponAbility gun, params (string field, object value)[] augmentation)
+        {
+            var augmentations = Array.CreateInstance(Hidden("WeaponAugmentationData"), 1);
+            augmentations.SetValue(Nested("WeaponAugmentationData", augmentation), 0);
+            Set(gun, ("weaponAugmentations", augmentations));
+            Spawn(6, 0, ("isFollowingPlayer", false));
+            abilities.AddAbilityLevel(gun);
+            abilities.AddAbilityLevel(gun);
+            gun.UnlockAugmentations();
+            abilities.AugmentAbility(gun, 0);
+        }
+
         private static AttackingEnemy Spawn(float x, float resistance, params (string field, object value)[] fields)
         {
             var stats = EnemyStats(1000);
@@ -189,15 +202,8 @@ namespace Cywar.Tests
         {
             var gun = Gun(null, Mod(Damage, 5f));
             var sprite = new Sprite();
-            var augmentations = Array.CreateInstance(Hidden("WeaponAugmentationData"), 1);
-            augmentations.SetValue(Nested("WeaponAugmentationData", ("weaponPrefab", GunPrefab("Gun2")), ("sprite", sprite),
-                ("weaponLevel", Nested("WeaponLevel", ("permanentModifierEffect", Mod(Damage, 100f))))), 0);
-            Set(gun, ("weaponAugmentations", augmentations));
-            Spawn(6, 0, ("isFollowingPlayer", false));
-            abilities.AddAbilityLevel(gun);
-            abilities.AddAbilityLevel(gun);
-            gun.UnlockAugmentations();
-            abilities.AugmentAbility(gun, 0);
+            LevelAndAugment(gun, ("weaponPrefab", GunPrefab("Gun2")), ("sprite", sprite),
+                ("weaponLevel", Nested("WeaponLevel", ("permanentModifierEffect", Mod(Damage, 100f)))));
             Run(0.2f);
 
             var (old, swapped) = (WeaponParent.Transform.GetChild(0), WeaponParent.Transform.GetChild(1));
@@ -211,18 +217,10 @@ namespace Cywar.Tests
         [Fact]
         public void AugmentingWithoutAPrefabAddsTheLevelsOnlyOnce()
         {
-            var gun = Levelled<WeaponAbility>(GunPrefab("Gun"), Stats(0, (Damage, 5f), (Cooldown, 0.5f), (StatName.Range, 12f),
-                (ProjectileSpeed, 20f), (Projectiles, 1f), (ProjectileInterval, 0.1f)), Mod(Damage, 3f), Mod(Damage, 4f));
-            var augmentations = Array.CreateInstance(Hidden("WeaponAugmentationData"), 1);
-            augmentations.SetValue(Nested("WeaponAugmentationData", ("weaponLevel", Nested("WeaponLevel", ("permanentModifierEffect", Mod(Damage, 30f))))), 0);
-            Set(gun, ("weaponAugmentations", augmentations));
-            Spawn(6, 0, ("isFollowingPlayer", false));
-            abilities.AddAbilityLevel(gun);
-            abilities.AddAbilityLevel(gun);
-            gun.UnlockAugmentations();
-            abilities.AugmentAbility(gun, 0);
+            var gun = Gun(Mod(Damage, 3f), Mod(Damage, 4f));
+            LevelAndAugment(gun, ("weaponLevel", Nested("WeaponLevel", ("permanentModifierEffect", Mod(Damage, 30f)))));
             Run(0.6f);
-            Assert.Equal((1, 42f), (WeaponParent.Transform.childCount, shotDamages.Last()));
+            Assert.Equal((1, 47f), (WeaponParent.Transform.childCount, shotDamages.Last())); // 10 + 3 + 4 + 30
         }
 
         [Fact]
