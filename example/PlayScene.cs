@@ -61,7 +61,9 @@ namespace Cywar.Example
 
         public static T Add<T>(GameObject gameObject, params (string field, object value)[] fields) where T : Component
         {
-            var component = gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
+            var component = gameObject.GetComponent<T>();
+            if (component == null)
+                component = gameObject.AddComponent<T>();
             Set(component, fields);
             return component;
         }

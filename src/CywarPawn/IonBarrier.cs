@@ -85,7 +85,8 @@ public class IonBarrier : MonoBehaviour
     private IEnumerator DelaySetShieldAppearance(float delay)
     {
         yield return new WaitForSeconds(delay);
-        SetShieldAppearance();
+        if (activeShieldAmount > 0)
+            SetShieldAppearance();
     }
 
     public void ShowBreakShieldVfx(int _activeShieldAmount)

@@ -206,8 +206,7 @@ namespace Cywar.Tests
                 ("weaponLevel", Nested("WeaponLevel", ("permanentModifierEffect", Mod(Damage, 100f)))));
             Run(0.2f);
 
-            var (old, swapped) = (WeaponParent.Transform.GetChild(0), WeaponParent.Transform.GetChild(1));
-            Assert.Equal((false, true, 115f), (old.gameObject.activeSelf, swapped.gameObject.activeSelf, shotDamages.Last()));
+            Assert.Equal((1, "Gun2(Clone)", 115f), (WeaponParent.Transform.childCount, WeaponParent.Transform.GetChild(0).name, shotDamages.Last()));
             Assert.Same(sprite, gun.CurrentSprite);
             var armor = Augment("Armor", null, Mod(MaxHealth, 50f), sprite = new Sprite());
             Assert.Equal(350f, Stat(MaxHealth));

@@ -420,15 +420,25 @@ namespace Cywar.Tests
             Assert.True(dasher.transform.position.x < -3f);
             Assert.True(bystander.transform.position.z > 1.5f);
 
+            AttackingEnemy Commander(float warmUp)
+            {
+                var prefab = Attacker<EnemyCombatCommander>(Reach(2, 2.5f, 3f),
+                    ("specialAttackWeaponData", Reach(6, 1.5f, 10)), ("specialWarmupTime", warmUp), ("telegraphPrefab", WithRenderer<RectTelegraphScaler>()),
+                    ("dashVfxPrefab", Vfx("Dash")), ("dashSpeed", 15f), ("overshootDistance", 4f), ("dashes", 1));
+                Finder(prefab, 1.5f, false);
+                return Place(prefab, 2.5f);
+            }
+
             Fresh();
-            var commander = Attacker<EnemyCombatCommander>(Reach(2, 2.5f, 3f),
-                ("specialAttackWeaponData", Reach(6, 1.5f, 10)), ("specialWarmupTime", 2f), ("telegraphPrefab", WithRenderer<RectTelegraphScaler>()),
-                ("dashVfxPrefab", Vfx("Dash")), ("dashSpeed", 15f), ("overshootDistance", 4f), ("dashes", 1));
-            Finder(commander, 1.5f, false);
-            commander = Place(commander, 2.5f);
+            var commander = Commander(2f);
             Assert.Equal(1, HitsAfter(2f));
             Assert.True(commander.transform.position.x > 1f);
             Assert.Equal(2, HitsAfter(2.5f));
+            Assert.True(commander.transform.position.x < -1f);
+            // Its warm-up ends in the middle of a normal attack: the special follows once that attack is over.
+            Fresh();
+            commander = Commander(0.5f);
+            Run(4.5f);
             Assert.True(commander.transform.position.x < -1f);
 
             Fresh();
@@ -532,7 +542,7 @@ namespace Cywar.Tests
             Run(2.5f);
             Assert.True(tyrant.transform.position.x < -1000);
             player.position = new Vector3(3, 0, 3);
-            Assert.Equal(1, HitsAfter(3f, 30));
+            Assert.Equal(1, HitsAfter(2.8f, 30));
             Assert.Equal(new Vector3(3, 0, 3), tyrant.transform.position);
 
             // Slip: the deadeye's bullets were not hostile to the player and never hurt it.

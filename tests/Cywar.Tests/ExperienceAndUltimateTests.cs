@@ -195,9 +195,10 @@ namespace Cywar.Tests
             var barrage = PlayScene.Barrage(chargeNeeded: 0);
             PlayScene.Set(barrage.prefab, ("barrageBurstAudio", burst));
             Start(barrage);
-            var enemies = Enumerable.Range(0, 8).Select(i => Place(Quaternion.Euler(0, 45 * i, 0) * Vector3.forward * 3f)).ToList();
-            int kills = 0;
+            Enumerable.Range(0, 8).Select(i => Place(Quaternion.Euler(0, 45 * i, 0) * Vector3.forward * 3f)).ToList();
+            int kills = 0, hits = 0;
             GameplayMessageBus.EnemyDeath += () => kills++;
+            MessageBus.OnDamage += (_, _, _, isPlayer) => { if (!isPlayer) hits++; };
 
             PressUltimate();
             Assert.Equal(8, bullets.Count);
@@ -209,7 +210,7 @@ namespace Cywar.Tests
             }
             Assert.Contains(bullets.Take(8).Select((b, i) => Mathf.Abs(Turn(45 * i, b.data.rotation.eulerAngles.y))), jitter => jitter > 0.1f);
             Run(0.2f);
-            Assert.All(enemies, e => Assert.InRange(e.GetResourceValue(ResourceName.Health), 1f, 90f));
+            Assert.Equal(8, hits);                                  // a bullet whose jitter reaches two enemies hurts only the first
 
             Run(2f);
             int rings = bullets.Count / 8;

@@ -184,6 +184,10 @@ namespace Cywar.Tests
             Run(2f);
             Assert.Equal((1f, 3f), (Cooldown(), Pickup()));
             Assert.Equal(0.75f, experience, 3);
+            // A limited one whose duration (1 s) ends in its active phase takes its modifier away.
+            player.effectInvoker.AddEffect(new CooldownDischargeEffect(null, -0.5f, 0.6f, 2f));
+            Run(1.2f);
+            Assert.Equal(1f, Cooldown());
         }
 
         [Fact]

@@ -119,6 +119,23 @@ namespace Cywar.Tests
         }
 
         [Fact]
+        public void AGunAboveItsTargetFiresLevelAndFiresAgainAfterBeingTurnedOffAndOn()
+        {
+            var rotations = new List<Quaternion>();
+            AbilityMessageBus.SpawnBullet += (b, d) => rotations.Add(d.rotation);
+            Arm(0, Gun());
+            WeaponParent.Transform.GetComponent<FollowPlayerMovement>().offset = Vector3.up;
+            Target(0, 4);
+            Run(0.2f);
+            var weapon = WeaponParent.Transform.GetChild(0).GetComponent<WeaponCombatProjectile>();
+            weapon.enabled = false;
+            weapon.enabled = true;
+            Run(0.7f);
+            Assert.Equal(3, rotations.Count);
+            Assert.All(rotations, r => Assert.Equal(0f, (r * Vector3.forward).y, 3));
+        }
+
+        [Fact]
         public void ImpactBulletSplashesAroundItsLastHit()
         {
             float splashScale = 0;

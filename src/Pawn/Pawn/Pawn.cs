@@ -112,6 +112,9 @@ namespace Pawn
             healthRegenerationCoroutine = null;
             knockbackStepLock.ForceUnlock();
             stunStepLock.ForceUnlock();
+            isFrozen = false;
+            if (animator)
+                animator.speed = 1;
             if (materialSwapper != null)
                 materialSwapper.ResetMaterial();
         }
@@ -203,7 +206,7 @@ namespace Pawn
             
             if (damageData.amount > 0)
             {
-                damageData.amount += Random.Range(-damageVariance, damageVariance + 1);
+                damageData.amount = Mathf.Max(0, damageData.amount + Random.Range(-damageVariance, damageVariance + 1));
             }
 
             damageData.amount *= 1 - Mathf.Clamp(StatContainer.GetStatValue(StatName.DamageReduction), -99, 1);

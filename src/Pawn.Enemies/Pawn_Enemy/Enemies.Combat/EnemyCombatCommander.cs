@@ -93,6 +93,11 @@ namespace Pawn.Enemies.Combat
       }
     }
 
+    protected override void AtAttackEnd ()
+    {
+      if (!IsSpecialAttackOnCooldown) specialAttackMode = Mode.Special;
+    }
+
     protected void SpezialAttackEnded ()
     {
       specialAttackMode = (IsSpecialAttackOnCooldown) ? Mode.Normal : Mode.Special;

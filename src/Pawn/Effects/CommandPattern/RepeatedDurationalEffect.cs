@@ -30,6 +30,14 @@ namespace Pawn.Effects.CommandPattern
             return base.PassTime(receiver, delta);
         }
 
+        public override void Terminate(IEffectReceiver receiver)
+        {
+            if (isActive)
+                RemoveEffect(receiver);
+
+            base.Terminate(receiver);
+        }
+
         protected override void ApplyEffect(IEffectReceiver receiver)
         {
             isActive = true;

@@ -254,6 +254,7 @@ namespace Pawn.Spawning
             this.enemySpawnerSetup = setup;
 
             this.subWaveStartAmount = subWaveStartAmount;
+            this.subWaveAmount = subWaveStartAmount;
             this.subWaveIncreaseAmount = subWaveIncreaseAmount;
         }
 

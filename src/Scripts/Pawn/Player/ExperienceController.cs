@@ -78,7 +78,7 @@ namespace Pawn.Player
 
 		private void PlayerPickedUpXp(XpPickupType pickupType)
 		{
-			PlayerPickedUpXpCustomAmount((int) experienceConfig.GetExperienceValue(pickupType));
+			AddExperience(experienceConfig.GetExperienceValue(pickupType) * XpValueMultiplier);
 		}
 
 		private void PlayerPickedUpXpCustomAmount(int amount)

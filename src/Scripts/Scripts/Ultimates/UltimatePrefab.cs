@@ -61,7 +61,7 @@ namespace Pawn.Ultimates
 		#region Local Functions
 		private void ReactToKeyPress()
 		{
-			if (!IsCharged || IsOnCooldown)
+			if (!IsCharged || IsOnCooldown || IsDoingThing)
 			{
 				return;
 			}

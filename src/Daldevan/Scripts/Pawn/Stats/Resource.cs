@@ -31,10 +31,10 @@ namespace Pawn.Stats
 
         private void SetValue(float value)
         {
-            var retVal = value - currentValue;
+            var previousValue = currentValue;
             currentValue = pawn != null ? Mathf.Clamp(value, 0, pawn.StatContainer.GetStatValue(maxStat)) : value;
             pawn?.InvokeOnResourceValueChanged(resourceName, currentValue);
-            pawn?.InvokeOnResourceValueChangedByAmount(resourceName, retVal);
+            pawn?.InvokeOnResourceValueChangedByAmount(resourceName, currentValue - previousValue);
         }
 
         public void AffectValue(float amount, ModifierType modifierType)

@@ -89,6 +89,9 @@ namespace Pawn.Effects.Senders.Users
         {
             foreach (var target in CurrentTargets)
             {
+                if (!gameObject.activeSelf)
+                    break;
+
                 AddEffectsToTarget(target);
                 targetMemory.Add(target);
 

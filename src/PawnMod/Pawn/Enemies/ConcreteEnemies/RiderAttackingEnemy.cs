@@ -70,7 +70,7 @@ namespace Pawn.Enemies.ConcreteEnemies
         
         protected override void UpdateIdleState()
         {
-            movement.LookInto(Player.Player.playerTransform.position - transform.position);
+            movement.LookInto(Vector3.Scale(Player.Player.playerTransform.position - transform.position, new Vector3(1, 0, 1)));
             SetState(PawnState.Moving);
         }
 

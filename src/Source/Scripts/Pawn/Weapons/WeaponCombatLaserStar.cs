@@ -10,7 +10,7 @@ namespace Pawn.Weapons
 
         protected override Quaternion ProjectileRotation(int projectileNumber)
         {
-            return Quaternion.AngleAxis(projectileNumber * (360 / TotalProjectileAmount), Vector3.up);
+            return Quaternion.AngleAxis(projectileNumber * (360f / TotalProjectileAmount), Vector3.up);
         }
 
         protected override Quaternion ProjectileSpawnRotation => weaponRotator.transform.rotation;

@@ -77,7 +77,7 @@ namespace Pawn.Weapons
         private void ResetRoutines()
         {
             StopAllCoroutines();
-            attackRoutines = null;
+            attackRoutines.Clear();
             cooldownRoutine = null;
         }
 
@@ -112,7 +112,7 @@ namespace Pawn.Weapons
         private IEnumerator DelayedAttack()
         {
             Vector3 vectorToTarget = muzzle != null ? (targetPosition - muzzle.position).normalized : Vector3.forward;
-            Quaternion rotationTowardsTarget = Quaternion.LookRotation(new Vector3(vectorToTarget.x, transform.position.y, vectorToTarget.z));
+            Quaternion rotationTowardsTarget = Quaternion.LookRotation(new Vector3(vectorToTarget.x, 0, vectorToTarget.z));
             for (int i = 0; i < TotalProjectileAmount; i++)
             {
                 AbilityMessageBus.InvokeAbilityFire(ability);

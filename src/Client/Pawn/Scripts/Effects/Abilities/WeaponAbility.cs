@@ -70,7 +70,7 @@ namespace Pawn.Effects.Abilities
             if (fullUpgradePrefab != null)
             {
                 if(weapon)
-                    weapon.gameObject.SetActive(false);
+                    Destroy(weapon.gameObject);
                 Init(effectInvoker, fullUpgradePrefab);
             }
             

@@ -19,7 +19,7 @@ namespace Pawn.Enemies.Vfx
         public void ChangeToScale(float xScale, float yScale)
         {
             rend.material.SetTextureScale("_MainTex",
-                new Vector2(1f, (int)(yScale * textureRatio / xScale)));
+                new Vector2(1f, Mathf.Max(1, (int)(yScale * textureRatio / xScale))));
 
             transform.GetChild(0).localScale = new Vector3(xScale / baseSize, 1, yScale / baseSize);
             transform.GetChild(0).localPosition = new Vector3(0f, 0.05f, yScale / 2);

@@ -19,7 +19,7 @@ namespace Pawn.Enemies.ConcreteEnemies
         
                 float dotProduct = Vector3.Dot(transform.forward, targetDirXZNormalized);
         
-                if (dotProduct >= Mathf.Cos(shieldAngle * Mathf.Deg2Rad))
+                if (dotProduct >= Mathf.Cos(shieldAngle * 0.5f * Mathf.Deg2Rad))
                 {
                     damageData.amount *= (1 - damageReduction);
                 }
