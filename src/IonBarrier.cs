@@ -53,8 +53,8 @@ public class IonBarrier : MonoBehaviour
 
     private void Rotate()
     {
-        var zAxis = new Vector3(0, rotationSpeed * RotationSpeedMultiplier * Time.deltaTime, 0);
-        transform.Rotate(zAxis);
+        var rotationStep = new Vector3(0, rotationSpeed * RotationSpeedMultiplier * Time.deltaTime, 0);
+        transform.Rotate(rotationStep);
     }
 
     public void ShowGainFirstShieldVfx()

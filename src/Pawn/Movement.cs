@@ -6,15 +6,15 @@ using UnityEngine.Serialization;
 namespace Pawn
 {
     [RequireComponent(typeof(NavMeshAgent))]
-    [RequireComponent(typeof(global::Pawn.Pawn))]
+    [RequireComponent(typeof(Pawn))]
     public class Movement : MonoBehaviour
     {
         [SerializeField, HideInInspector] private NavMeshAgent agent;
-        [SerializeField, HideInInspector] private global::Pawn.Pawn pawn;
+        [SerializeField, HideInInspector] private Pawn pawn;
 
         private float MovementSpeed =>
-            pawn.StatContainer.GetStatValueOne(global::Pawn.Stats.StatName.MovementSpeed) *
-            pawn.StatContainer.GetStatValueOne(global::Pawn.Stats.StatName.MovementSpeedMultiplier);
+            pawn.StatContainer.GetStatValueOne(Stats.StatName.MovementSpeed) *
+            pawn.StatContainer.GetStatValueOne(Stats.StatName.MovementSpeedMultiplier);
 
         private Vector3 velocity;
         public Vector3 Velocity => velocity;
@@ -22,7 +22,7 @@ namespace Pawn
         private void OnValidate()
         {
             agent = GetComponent<NavMeshAgent>();
-            pawn = GetComponent<global::Pawn.Pawn>();
+            pawn = GetComponent<Pawn>();
         }
 
         public void Move(Vector2 direction, float moveSpeed = 0, bool rotate = true)
@@ -48,9 +48,9 @@ namespace Pawn
                 agent.Move(deltaMove * finalMoveSpeed);
             }
 
-            float dir = Vector3.Cross((transform.position - target).normalized, transform.forward).y * rotationSpeed *
-                        Time.deltaTime;
-            transform.Rotate(transform.up, dir);
+            float rotationAngle = Vector3.Cross((transform.position - target).normalized, transform.forward).y * rotationSpeed *
+                                  Time.deltaTime;
+            transform.Rotate(transform.up, rotationAngle);
         }
 
         public void LookInto(Vector3 direction)

@@ -80,7 +80,7 @@ namespace Pawn
         protected abstract void ExitState();
 
         private bool IsPlayer => this is Player.Player;
-        protected AdvancedModuleEffects AdvanvedModuleEffects => Player.Player.player.AdvancedModuleEffects;
+        protected AdvancedModuleEffects AdvancedModuleEffects => Player.Player.player.AdvancedModuleEffects;
 
         protected virtual void OnValidate()
         {
@@ -332,10 +332,10 @@ namespace Pawn
         protected bool IsKnockedBack => knockbackStepLock.IsLocked;
 
         private bool UseKnockbackStaggerEffect =>
-            !IsPlayer && AdvanvedModuleEffects.knockbackStagger;
+            !IsPlayer && AdvancedModuleEffects.knockbackStagger;
         
         private bool UseKnockbackBreakerEffect =>
-            !IsPlayer && AdvanvedModuleEffects.knockbackBreaker;
+            !IsPlayer && AdvancedModuleEffects.knockbackBreaker;
         
         public float AppliedEffectResistance =>
             Mathf.Clamp(StatContainer.GetStatValue(StatName.EffectResistance),-99, UseKnockbackBreakerEffect ? 0 : 1 );
@@ -353,7 +353,7 @@ namespace Pawn
         private void ApplyKnockbackStaggerEffectIfApplicable()
         {
             if (!UseKnockbackStaggerEffect) return;
-            float duration = AdvanvedModuleEffects.staggerStunMaxDuration * (1 - AppliedEffectResistance);
+            float duration = AdvancedModuleEffects.staggerStunMaxDuration * (1 - AppliedEffectResistance);
             effectInvoker.AddEffect(new StunDurationalEffect(duration));
         }
 

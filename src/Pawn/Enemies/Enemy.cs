@@ -51,9 +51,9 @@ namespace Pawn.Enemies
             : 0f;
 
         private float HealthPackDropChance => Mathf.Clamp01(baseHealthPackDropChance *
-            (1 + PlayerStats.GetStatValue(StatName.HealthPackDropChance)) + (AdvanvedModuleEffects.pickupRangeLoot ? AdvanvedModuleEffects.lootAdditionalChance : 0f));
+            (1 + PlayerStats.GetStatValue(StatName.HealthPackDropChance)) + (AdvancedModuleEffects.pickupRangeLoot ? AdvancedModuleEffects.lootAdditionalChance : 0f));
 
-        private float CurrencyDropChance => Mathf.Clamp01(currencyDropChance + (AdvanvedModuleEffects.currencyMultiplierFortune ? AdvanvedModuleEffects.fortuneAdditionalDroprate : 0f));
+        private float CurrencyDropChance => Mathf.Clamp01(currencyDropChance + (AdvancedModuleEffects.currencyMultiplierFortune ? AdvancedModuleEffects.fortuneAdditionalDroprate : 0f));
 
         private float EnemySpeedReduction =>
             -1 * PlayerStats.GetStatValue(StatName.EnemySpeedReduction);
@@ -138,9 +138,9 @@ namespace Pawn.Enemies
         protected virtual void DropPickups()
         {
             var rest = currentXpDrop % 1f;
-            var base_ = Mathf.Floor(currentXpDrop);
+            var wholeXp = Mathf.Floor(currentXpDrop);
 
-            var xpPickupType = (XpPickupType)(int)(base_ + (Random.value <= rest ? 1 : 0));
+            var xpPickupType = (XpPickupType)(int)(wholeXp + (Random.value <= rest ? 1 : 0));
 
             if (useCustomXpDrop)
             {

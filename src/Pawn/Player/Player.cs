@@ -293,14 +293,14 @@ namespace Pawn.Player
 
         private void ReactToEnemyDeath()
         {
-            if (!AdvanvedModuleEffects.regenerationAbsorption)
+            if (!AdvancedModuleEffects.regenerationAbsorption)
             {
                 return;
             }
 
-            if (UnityEngine.Random.value < AdvanvedModuleEffects.absorptionChance)
+            if (UnityEngine.Random.value < AdvancedModuleEffects.absorptionChance)
             {
-                Heal(AdvancedModuleEffects.absorptionAmount, ModifierType.Flat, true);
+                Heal(AdvancedModuleEffects.absorptionAmount);
             }
         }
 
@@ -319,12 +319,12 @@ namespace Pawn.Player
         /// <summary>
         /// Whether the adrenaline effect is supposed to be active.
         /// </summary>
-        private bool UseCooldownAdrenalineEffect => AdvanvedModuleEffects.cooldownAdrenaline;
+        private bool UseCooldownAdrenalineEffect => AdvancedModuleEffects.cooldownAdrenaline;
 
         /// <summary>
         /// Whether the player is below the specified minimum HP percentage for the cooldown adrenaline effect.
         /// </summary>
-        private bool IsBelowAdrenalineMinHpPercentage => (Health.Value / MaxHealth) <= AdvanvedModuleEffects.adrenalineMinHpPercentage;
+        private bool IsBelowAdrenalineMinHpPercentage => (Health.Value / MaxHealth) <= AdvancedModuleEffects.adrenalineMinHpPercentage;
 
         /// <summary>
         /// Modifier that reduces the cooldown by the value specified by the module for the adrenaline effect.
@@ -336,7 +336,7 @@ namespace Pawn.Player
                 // create mod if not present yet
                 if (adrenalineModifier == null)
                 {
-                    adrenalineModifier = new Modifier(AdvanvedModuleEffects.adrenalineAdditionalCooldownReduction, ModifierType.Flat);
+                    adrenalineModifier = new Modifier(AdvancedModuleEffects.adrenalineAdditionalCooldownReduction, ModifierType.Flat);
                 }
                 return adrenalineModifier;
             }
@@ -373,12 +373,12 @@ namespace Pawn.Player
         /// <summary>
         /// Whether the rejuvenation effect is supposed to be active.
         /// </summary>
-        private bool UseRegenerationRejuvenationEffect => AdvanvedModuleEffects.regenerationRejuventation;
+        private bool UseRegenerationRejuvenationEffect => AdvancedModuleEffects.regenerationRejuventation;
 
         /// <summary>
         /// Whether the player is below the specified maximum HP percentage for the regeneration rejuvenation effect.
         /// </summary>
-        private bool IsBelowRejuvenationMinHpPercentage => (Health.Value / MaxHealth) <= AdvanvedModuleEffects.rejuvenationMinHpPercentage;
+        private bool IsBelowRejuvenationMinHpPercentage => (Health.Value / MaxHealth) <= AdvancedModuleEffects.rejuvenationMinHpPercentage;
 
         /// <summary>
         /// Modifier that increases the regeneration by the value specified by the module for the rejuvenation effect.
@@ -390,7 +390,7 @@ namespace Pawn.Player
                 // create mod if not present yet
                 if (rejuvenationModifier == null)
                 {
-                    rejuvenationModifier = new Modifier(AdvanvedModuleEffects.rejuvenationAdditionalHealing, ModifierType.Flat);
+                    rejuvenationModifier = new Modifier(AdvancedModuleEffects.rejuvenationAdditionalHealing, ModifierType.Flat);
                 }
                 return rejuvenationModifier;
             }
@@ -427,12 +427,12 @@ namespace Pawn.Player
         /// <summary>
         /// Whether the haste effect is supposed to be active.
         /// </summary>
-        private bool UseMovementSpeedHasteEffect => AdvanvedModuleEffects.movementSpeedHaste;
+        private bool UseMovementSpeedHasteEffect => AdvancedModuleEffects.movementSpeedHaste;
 
         /// <summary>
         /// Whether the player is below the specified maximum HP percentage for the haste effect.
         /// </summary>
-        private bool IsBelowHasteMinHpPercentage => (Health.Value / MaxHealth) <= AdvanvedModuleEffects.hasteMinHpPercentage;
+        private bool IsBelowHasteMinHpPercentage => (Health.Value / MaxHealth) <= AdvancedModuleEffects.hasteMinHpPercentage;
 
         /// <summary>
         /// Modifier that increases the movement speed by the value specified by the module for the haste effect.
@@ -444,7 +444,7 @@ namespace Pawn.Player
                 // create mod if not present yet
                 if (hasteModifier == null)
                 {
-                    hasteModifier = new Modifier(AdvanvedModuleEffects.hasteAdditionalMovementSpeed, ModifierType.Flat);
+                    hasteModifier = new Modifier(AdvancedModuleEffects.hasteAdditionalMovementSpeed, ModifierType.Flat);
                 }
                 return hasteModifier;
             }
@@ -478,7 +478,7 @@ namespace Pawn.Player
 
         #region Swiftness Effect
 
-        private bool UseMovementSpeedSwiftnessEffect => AdvanvedModuleEffects.movementSpeedSwiftness;
+        private bool UseMovementSpeedSwiftnessEffect => AdvancedModuleEffects.movementSpeedSwiftness;
 
         /// <summary>
         /// Modifier that increases the movement speed by the value specified by the module for the swiftness effect.
@@ -490,7 +490,7 @@ namespace Pawn.Player
                 // create mod if not present yet
                 if (swiftnessModifier == null)
                 {
-                    swiftnessModifier = new Modifier(AdvanvedModuleEffects.swiftnessAdditionalMovementSpeed, ModifierType.Flat);
+                    swiftnessModifier = new Modifier(AdvancedModuleEffects.swiftnessAdditionalMovementSpeed, ModifierType.Flat);
                 }
                 return swiftnessModifier;
             }
@@ -525,7 +525,7 @@ namespace Pawn.Player
         private IEnumerator SwiftnessCountdown()
         {
             // wait before activating swiftness
-            yield return new WaitForSeconds(AdvanvedModuleEffects.swiftnessMinNoDamageTime);
+            yield return new WaitForSeconds(AdvancedModuleEffects.swiftnessMinNoDamageTime);
 
             // activate swiftness if supposed to be active
             AddSwiftnessModifier();
@@ -550,7 +550,7 @@ namespace Pawn.Player
 
         #region Tenacity Effect
 
-        public bool UseMaxHealthTenacityEffect => AdvanvedModuleEffects.maxHealthTenacity;
+        public bool UseMaxHealthTenacityEffect => AdvancedModuleEffects.maxHealthTenacity;
 
         /// <summary>
         /// Applies the tenacity effect after death when it's not on cooldown.
@@ -564,11 +564,11 @@ namespace Pawn.Player
                 isTenacityOnCooldown = true;
 
                 // invulnerability
-                effectInvoker.AddEffect(new InvulnerableDurationalEffect(AdvanvedModuleEffects.tenacityInvulnerabilityDuration));
+                effectInvoker.AddEffect(new InvulnerableDurationalEffect(AdvancedModuleEffects.tenacityInvulnerabilityDuration));
 
                 // set max health cooldown to ready after duration
                 effectInvoker.AddEffect(new ModuleCooldownEffect(abilityController.moduleAbilities.Where(x => x.name == "ModuleAbility_MaxHealth").FirstOrDefault(),
-                    () => isTenacityOnCooldown = false, AdvanvedModuleEffects.tenacityCooldownDuration));
+                    () => isTenacityOnCooldown = false, AdvancedModuleEffects.tenacityCooldownDuration));
 
                 MessageBus.InvokeOnTenacious(transform.position);
             }
@@ -711,11 +711,11 @@ namespace Pawn.Player
                     if (inputData.isTouchUp)
                     {
                         SetState(PawnState.Idle);
-                        movement.Move(new Vector2(), 0f, true);
+                        movement.Move(new Vector2());
                     }
 
                     else if (!IsMovementBlocked)
-                        movement.Move(inputData.direction, 0f, true);
+                        movement.Move(inputData.direction);
 
                     break;
                 }

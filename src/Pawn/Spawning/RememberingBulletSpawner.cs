@@ -35,7 +35,7 @@ namespace Pawn.Spawning
 			bullet.damage = projectileData.baseDamage;
 			bullet.criticalChance = projectileData.criticalChance;
 			bullet.criticalMultiplier = projectileData.criticalMultiplier;
-			bullet.AreaOFEffect = projectileData.areaOfEffect;
+			bullet.AreaOfEffect = projectileData.areaOfEffect;
 			bullet.effectDuration = projectileData.effectDuration;
 			bullet.piercing = projectileData.piercing;
 			bullet.sender = projectileData.sender;

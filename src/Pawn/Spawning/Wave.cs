@@ -7,7 +7,7 @@ namespace Pawn.Spawning
     public struct Wave
     {
         [SerializeField] public WaveDictionary waveDictionary;
-        [SerializeField] public global::Pawn.Stats.ModifierDictionary modifiers;
+        [SerializeField] public Stats.ModifierDictionary modifiers;
         [SerializeField] public WaveExtraXpDropRates dropRates;
     }
 }

@@ -33,14 +33,14 @@ namespace Pawn.Ultimates
 		{
 			UltimateMessageBus.OnUltimateKeyPress += ReactToKeyPress;
 			GameplayMessageBus.EnemyDeath += ReactToEnemyDeath;
-			Core.Messaging.GameplayMessageBus.LevelUp += LevelUp;
+			GameplayMessageBus.LevelUp += LevelUp;
 		}
 
 		private void OnDestroy()
 		{
 			UltimateMessageBus.OnUltimateKeyPress -= ReactToKeyPress;
 			GameplayMessageBus.EnemyDeath -= ReactToEnemyDeath;
-			Core.Messaging.GameplayMessageBus.LevelUp -= LevelUp;
+			GameplayMessageBus.LevelUp -= LevelUp;
 		}
 		#endregion
 
@@ -118,7 +118,7 @@ namespace Pawn.Ultimates
 
 		#region LevelUp Functions
 
-		private void LevelUp(int d)
+		private void LevelUp(int level)
 		{
 			foreach (var modifierKVP in levelUpModifierDictionary)
 			{

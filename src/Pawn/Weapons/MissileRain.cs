@@ -23,7 +23,7 @@ namespace Pawn.Weapons
             landedMissiles = 0;
         }
 
-        public void LauchMissile()
+        public void LaunchMissile()
         {
             Vector3 impactPosition = missileRainData.targetPosition +
                                      new Vector3(Random.Range(-targetSpread, targetSpread), 0, Random.Range(-targetSpread, targetSpread));

@@ -57,13 +57,13 @@ namespace Pawn.Weapons
         protected void AddRandomTarget()
         {
             Vector3 weaponPosition = transform.position;
-            List<Enemy> potenitalTargets = Collector<Enemy>.collection
+            List<Enemy> potentialTargets = Collector<Enemy>.collection
                 .Where(e => IsEnemyInRange(e, weaponPosition) && CheckLineOfSight(e, weaponPosition) && !targetMemory.Contains(e))
                 .ToList();
-            if (potenitalTargets != null && potenitalTargets.Count > 0)
+            if (potentialTargets != null && potentialTargets.Count > 0)
             {
-                int randomIndex = Random.Range(0, potenitalTargets.Count);
-                targetMemory.Add(potenitalTargets[randomIndex]);
+                int randomIndex = Random.Range(0, potentialTargets.Count);
+                targetMemory.Add(potentialTargets[randomIndex]);
             }
         }
     }

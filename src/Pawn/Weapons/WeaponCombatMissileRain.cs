@@ -36,7 +36,7 @@ namespace Pawn.Weapons
 
         protected override void SpawnProjectile(int projectileNumber)
         {
-            missileRain.LauchMissile();
+            missileRain.LaunchMissile();
         }
     }
 }

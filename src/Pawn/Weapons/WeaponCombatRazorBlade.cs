@@ -44,9 +44,9 @@ namespace Pawn.Weapons
 																	where IsTargetInAreaOfEffect(destructible.Transform.position, dronePosition, destructible.getHitRadius)
 																	select destructible.effectInvoker;
 
-			var currentTargets = from a in hitsFromEnemies.Union(hitsFromDestructibles)
-													 where !targetMemory.Contains(a)
-													 select a;
+			var currentTargets = from invoker in hitsFromEnemies.Union(hitsFromDestructibles)
+													 where !targetMemory.Contains(invoker)
+													 select invoker;
 
 			//can be inlined but then 'var' will be unclear
 			var effectsToInvokeOn = currentTargets.ToList();

@@ -59,19 +59,19 @@ namespace Pawn.Effects.Abilities
         {
             int projectileAmount = ProjectileAmount;
 
-            foreach (WeaponCombat weapon1 in weapons.Where(o => o != null).ToList()) Destroy(weapon1.gameObject);
+            foreach (WeaponCombat oldWeapon in weapons.Where(o => o != null).ToList()) Destroy(oldWeapon.gameObject);
             weapons.Clear();
 
             for (int i = 0; i < projectileAmount; i++)
             {
-                var weapon1 = Instantiate(prefabUsed, weaponParent);
-                weapon1.InjectDependencies(weaponStats, this);
-                weapons.Add(weapon1);
+                var spawnedWeapon = Instantiate(prefabUsed, weaponParent);
+                spawnedWeapon.InjectDependencies(weaponStats, this);
+                weapons.Add(spawnedWeapon);
                 
-                weapon1.transform.localPosition = Quaternion.AngleAxis(i * 360f / projectileAmount, Vector3.up) * Vector3.forward * AreaOfEffect;
+                spawnedWeapon.transform.localPosition = Quaternion.AngleAxis(i * 360f / projectileAmount, Vector3.up) * Vector3.forward * AreaOfEffect;
                 
                 float hitBoxScaling = weaponStats.GetStatValue(StatName.Hitbox);
-                weapon1.transform.GetChild(0).transform.localScale = new Vector3(hitBoxScaling, hitBoxScaling, hitBoxScaling) * 2f;
+                spawnedWeapon.transform.GetChild(0).transform.localScale = new Vector3(hitBoxScaling, hitBoxScaling, hitBoxScaling) * 2f;
             }
 
             rotator.Speed = ProjectileSpeed;

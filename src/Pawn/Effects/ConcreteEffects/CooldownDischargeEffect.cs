@@ -36,9 +36,9 @@ namespace Pawn.Effects.ConcreteEffects
         
         protected override bool PassTime(IEffectReceiver receiver, float delta)
         {
-            var value = base.PassTime(receiver, delta);
+            var isDone = base.PassTime(receiver, delta);
             AbilityMessageBus.InvokeRefreshCooldown(ability, TickerPercentage);
-            return value;
+            return isDone;
         }
 
         protected override void ApplyEffect(IEffectReceiver receiver)

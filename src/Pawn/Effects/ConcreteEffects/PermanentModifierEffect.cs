@@ -15,9 +15,9 @@ namespace Pawn.Effects.ConcreteEffects
                 statModifiers[keyValuePair.Key] = keyValuePair.Value.CreateDuplicate();
             }
 
-            foreach (var informationData in statModifiers.Values)
+            foreach (var modifier in statModifiers.Values)
             {
-                informationData.source = this;
+                modifier.source = this;
             }
         }
 
@@ -25,9 +25,9 @@ namespace Pawn.Effects.ConcreteEffects
 
         public override void Apply(IEffectReceiver receiver)
         {
-            foreach (var x in statModifiers)
+            foreach (var entry in statModifiers)
             {
-                receiver.AddModifier(x.Key, x.Value);
+                receiver.AddModifier(entry.Key, entry.Value);
             }
         }
 

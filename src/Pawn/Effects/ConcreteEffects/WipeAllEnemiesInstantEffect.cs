@@ -14,8 +14,8 @@ namespace Pawn.Effects.ConcreteEffects
         public override void Execute(IEffectReceiver receiver)
         {
             var enemies = new List<Enemy>(Collector<Enemy>.collection.Where(x =>
-                !x.EnemyTags.ToList().Contains(1000) &&
-                !x.EnemyTags.ToList().Contains(1001)));
+                !x.EnemyTags.ToList().Contains((int)EnemyTag.Miniboss) &&
+                !x.EnemyTags.ToList().Contains((int)EnemyTag.Boss)));
             
             VfxMessageBus.InvokeSpawnEnemyWipe(Camera.main.transform.position + Camera.main.transform.forward * 2f, 
                 Quaternion.identity);

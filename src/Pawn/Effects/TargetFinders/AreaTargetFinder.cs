@@ -40,7 +40,7 @@ namespace Pawn.Effects.TargetFinders
 
         public IEnumerable<EffectInvoker> FindTargetsWithoutSelf()
         {  
-            return FindTargets().Where(e => e.gameObject != gameObject);;
+            return FindTargets().Where(e => e.gameObject != gameObject);
         }
 
         public void SetPlayerHostility(bool value)

@@ -14,11 +14,11 @@ namespace Pawn.Effects.TargetFinders
         {
             var deltaPos = position - transform.position;
 
-            var relativPos = (Quaternion.Inverse(transform.rotation) * deltaPos).DropY();
+            var relativePos = (Quaternion.Inverse(transform.rotation) * deltaPos).DropY();
             return
-                relativPos.z >= 0 &&
-                relativPos.z <= length &&
-                width / 2 + getHitRadius >= Mathf.Abs(relativPos.x);
+                relativePos.z >= 0 &&
+                relativePos.z <= length &&
+                width / 2 + getHitRadius >= Mathf.Abs(relativePos.x);
         }
     }
 }

@@ -63,10 +63,10 @@ namespace Pawn.Enemies.Combat
     private void OnEnable ()
     {
       invulnerablePermanentEffect = new InvulnerablePermanentEffect();
-      specialAttackCooldownRoutine = StartCoroutine(StartSpecialAttackCooldown(specialWarmupTime));
+      specialAttackCooldownRoutine = StartCoroutine(SpecialWarmUp(specialWarmupTime));
     }
 
-    private IEnumerator StartSpecialAttackCooldown (float warmUp)
+    private IEnumerator SpecialWarmUp (float warmUp)
     {
       yield return new WaitForSeconds(warmUp);
       specialAttackCooldownRoutine = null;
@@ -98,7 +98,7 @@ namespace Pawn.Enemies.Combat
       if (!IsSpecialAttackOnCooldown) specialAttackMode = Mode.Special;
     }
 
-    protected void SpezialAttackEnded ()
+    protected void SpecialAttackEnded ()
     {
       specialAttackMode = (IsSpecialAttackOnCooldown) ? Mode.Normal : Mode.Special;
       currentDashCount = 0;
@@ -111,13 +111,13 @@ namespace Pawn.Enemies.Combat
       {
         var cooldown = specialAttackWeaponData.SpeedAdjustedDuration;
         base.StartCooldown(cooldown);
-        specialAttackCooldownRoutine = StartCoroutine(StartCommonAttackCooldown());
+        specialAttackCooldownRoutine = StartCoroutine(SpecialAttackCooldown());
         return;
       }
       base.StartCooldown(duration);
     }
 
-    private IEnumerator StartCommonAttackCooldown ()
+    private IEnumerator SpecialAttackCooldown ()
     {
       yield return new WaitForSeconds(specialAttackWeaponData.attackCooldown);
       specialAttackCooldownRoutine = null;
@@ -166,12 +166,12 @@ namespace Pawn.Enemies.Combat
         var overlappingEffectInvokers = circleAreaTargetFinder.FindTargetsWithoutSelf().ToList();
         foreach (var effectInvoker in overlappingEffectInvokers)
         {
-          var playerVectorSide = transform.right;
+          var knockbackDirection = transform.right;
           if (Vector3.Dot((effectInvoker.transform.position - transform.position).normalized, transform.right) < 0)
           {
-            playerVectorSide *= -1;
+            knockbackDirection *= -1;
           }
-          effectInvoker.AddEffect(new KnockbackEffect(knockbackData.duration, knockbackData.velocity, playerVectorSide));
+          effectInvoker.AddEffect(new KnockbackEffect(knockbackData.duration, knockbackData.velocity, knockbackDirection));
         }
 
         yield return new WaitForEndOfFrame();
@@ -182,7 +182,7 @@ namespace Pawn.Enemies.Combat
       currentDashCount++;
       if (currentDashCount >= dashes)
       {
-        SpezialAttackEnded();
+        SpecialAttackEnded();
       }
     }
   }

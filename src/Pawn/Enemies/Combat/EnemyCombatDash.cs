@@ -115,15 +115,15 @@ namespace Pawn.Enemies.Combat
           base.DeliverPayload(weaponData);
         }
 
-        var overlappingEffectInynvokers = circleAreaTargetFinder.FindTargetsWithoutSelf().ToList();
-        foreach(var effectInvoker in overlappingEffectInynvokers)
+        var overlappingEffectInvokers = circleAreaTargetFinder.FindTargetsWithoutSelf().ToList();
+        foreach(var effectInvoker in overlappingEffectInvokers)
         {
-          var playerVectorSide = transform.right;
+          var knockbackDirection = transform.right;
           if (Vector3.Dot((effectInvoker.transform.position - transform.position).normalized, transform.right) < 0)
           {
-            playerVectorSide *= -1;
+            knockbackDirection *= -1;
           }
-          effectInvoker.AddEffect(new KnockbackEffect(knockbackAgainstEnemies.duration, knockbackAgainstEnemies.velocity, playerVectorSide));
+          effectInvoker.AddEffect(new KnockbackEffect(knockbackAgainstEnemies.duration, knockbackAgainstEnemies.velocity, knockbackDirection));
         }
 
         yield return new WaitForEndOfFrame();

@@ -84,7 +84,7 @@ namespace Pawn.Enemies.ConcreteEnemies
 
             if (!hasAttacked)
             {
-                if ((targetPosition - transform.position).magnitude < this.enemyCombat.CurrentWeapon.damageRange)
+                if ((targetPosition - transform.position).magnitude < enemyCombat.CurrentWeapon.damageRange)
                 {
                     SetAnimationTrigger("Strike");
                     enemyCombat.Attack();
@@ -124,7 +124,7 @@ namespace Pawn.Enemies.ConcreteEnemies
         {
             currentAttackSide = side;
 
-            var xAxis = currentAttackSide == RiderAttackingEnemy.AttackSide.Right ? -1 : 1;
+            var xAxis = currentAttackSide == AttackSide.Right ? -1 : 1;
 
             enemyCombatSwipe.baseAngle = 90f * xAxis * -1;
             enemyCombatSwipe.attackRotationSpeed = Mathf.Abs(enemyCombatSwipe.attackRotationSpeed) * xAxis;

@@ -15,9 +15,9 @@ namespace Pawn.Enemies.Vfx
 
         public void Launch(float range, Action callback)
         {
-            StartCoroutine(corotuine());
+            StartCoroutine(ExplosionRoutine());
             
-            IEnumerator corotuine()
+            IEnumerator ExplosionRoutine()
             {
                 telegraph.transform.localScale = Vector3.one * range;
                 telegraph.SetActive(true);

@@ -26,7 +26,7 @@ namespace Pawn.Effects.Senders.Users
         [SerializeField, Range(0.01f, 3f)] private float soundCooldown = 0.2f;
         [SerializeField, Range(0.01f, 3f)] private float vfxCooldown = 0.2f;
         private float areaOfEffect = 1f;
-        public float AreaOFEffect
+        public float AreaOfEffect
         {
             get => areaOfEffect;
             set
@@ -142,7 +142,7 @@ namespace Pawn.Effects.Senders.Users
             damage = data.damage;
             criticalChance = data.criticalChance;
             criticalMultiplier = data.criticalMultiplier;
-            AreaOFEffect = data.areaOfEffect;
+            AreaOfEffect = data.areaOfEffect;
             rectangularTargetFinder.length = range;
         }
         private void StartTurningOff(float delay)

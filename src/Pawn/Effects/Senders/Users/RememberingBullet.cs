@@ -25,7 +25,7 @@ namespace Pawn.Effects.Senders.Users
         public float effectDuration = 0f;
         private float areaOfEffect = 1f;
         
-        public virtual float AreaOFEffect
+        public virtual float AreaOfEffect
         {
             get => areaOfEffect;
             set

@@ -20,12 +20,12 @@ namespace Pawn.Effects.Senders.Users
         private List<EffectInvoker> ImpactTargets => 
             impactTargetFinder.FindTargets().Where(x => !CurrentTargets.Contains(x)).ToList();
         
-        public override float AreaOFEffect
+        public override float AreaOfEffect
         {
-            get => base.AreaOFEffect;
+            get => base.AreaOfEffect;
             set
             {
-                base.AreaOFEffect = value;
+                base.AreaOfEffect = value;
                 impactTargetFinder.range = value * baseExplosionRadius;
             }
         }
@@ -57,12 +57,12 @@ namespace Pawn.Effects.Senders.Users
             {
                 case BulletType.GatlingImpact:
                     VfxMessageBus.InvokeSpawnGatlingImpactHit(adjustedTargetPosition, Quaternion.identity,
-                        AreaOFEffect * baseExplosionRadius * projectileVfxRangeMultiplier);
+                        AreaOfEffect * baseExplosionRadius * projectileVfxRangeMultiplier);
                     break;
                 
                 case BulletType.PlasmaNova:
                     VfxMessageBus.InvokeSpawnPlasmaNovaHit(adjustedTargetPosition, Quaternion.identity,
-                        AreaOFEffect * baseExplosionRadius * projectileVfxRangeMultiplier);
+                        AreaOfEffect * baseExplosionRadius * projectileVfxRangeMultiplier);
                     break;
             }
         }

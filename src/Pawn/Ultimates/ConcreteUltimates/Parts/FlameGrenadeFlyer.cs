@@ -34,10 +34,10 @@ namespace Pawn.Ultimates.ConcreteUltimates.Parts
                 progress += Time.deltaTime * (distanceToTarget / timeToImpact);
             
                 // calculation from https://gamedev.stackexchange.com/a/67020
-                float startOffment = projectileStartYOffset;
+                float startOffset = projectileStartYOffset;
                 float startAngle = Mathf.Tan(projectileStartAngleInDegrees * Mathf.Deg2Rad);
                 float x = distanceToTarget;
-                float yOffset = -1 * (startOffment / x + startAngle)/x * progress * progress + startAngle * progress + startOffment;
+                float yOffset = -1 * (startOffset / x + startAngle)/x * progress * progress + startAngle * progress + startOffset;
 
                 var lerpLocation = Vector3.Lerp(startLocation, endLocation, progress / distanceToTarget);
                 transform.position = new Vector3(lerpLocation.x, yOffset, lerpLocation.z);
